@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class DestroyByContact : MonoBehaviour {
+	void OnTriggerEnter(Collider other) {
+		// Only objects tagged Player or Boat count. The BoatController must sit on the collider's
+		// own GameObject.
+		if (other.tag == "Player" || other.tag == "Boat") {
+			BoatController b = other.GetComponent<BoatController>();
+			if (b == null) {
+				Debug.Log("Cannot find 'BoatController' script");
+				return;
+			}
+			Debug.Log("Collision Destroy");
+			b.CollisionDestroy(1);
+		}
+	}
+}
