@@ -3,7 +3,11 @@ using System.Collections;
 
 #pragma warning disable 0618
 public class GameController : MonoBehaviour
-{   
+{
+	// Werte von rennenStatus und boatStatus[], wie Tutorial.cs sie benennt
+	public static class RennenStatus { public const int Vorbereitung = 0, Countdown = 1, Finish = 3, Disqualifiziert = 5; }
+	public static class BoatStatus { public const int Safe = 2, Anchored = 9; }
+   
   	public Quality quality;
 
 	//Variables

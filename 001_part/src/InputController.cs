@@ -8,6 +8,11 @@ using UnityEngine;
 /// </summary>
 public class InputController : MonoBehaviour 
 {
+	// Werte der gespeicherten Einstellungen GyroTouchMode, TouchSide und von controllerStatus
+	public static class GyroTouchMode { public const int BUTTON = 0, TILT = 1; }
+	public static class TouchSide { public const int Left = 0, Right = 1; }
+	public static class ControllerStatus { public const int Connected = 0; }
+
     // PlayerPrefs-Key
     // ControllerName (xxx), ControllerMode (1), ControllerButtons (nicht enthalten)
     // TouchSensitivity (1), TouchSide (1), GyroSensitivity (1), GyroTouchMode (1)

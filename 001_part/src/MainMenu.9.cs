@@ -76,7 +76,7 @@ public partial class MainMenu : MonoBehaviour {
 			if (downloadStatusHighscoreTrack==1) {
 				anzahl=downloadHighscoreTrack.Length+" tracks";
 				GUI.Box(liste,"");
-				groesse=downloadHighscoreTrack.Length*abstand+z16;
+				float groesse=downloadHighscoreTrack.Length*abstand+z16;
 				if (Mathf.Round(liste.height)==Mathf.Round(groesse)) {
 					groesse=liste.height; // scrollbar, falls passt
 				}

@@ -7,6 +7,9 @@ using GoogleMobileAds.Api;
 /// Global settings object. It survives scene changes and holds the level prize tables.
 /// </summary>
 public class Variables : MonoBehaviour {
+
+	// Werte von gameMode, wie Tutorial.cs sie benennt (2 = freies Training)
+	public static class GameMode { public const int Free = 2; }
 	
 	public GameObject openIABEventManager;
 	public float gameVersion;

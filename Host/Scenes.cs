@@ -1,0 +1,191 @@
+// The scenes and prefabs that the game's scripts expect, built in code because no scene files
+// exist: the first scene (Starter), "Intro" and "Main", and the prefabs that the scripts
+// instantiate. Inspector values are the plainest that the code works with; art is placeholder.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using static Host.Build;
+
+namespace Host {
+	static class Scenes {
+		public const string First = "Starter";
+		public const int Tracks = 20, Boats = 7;
+		// The menu's order of the tracks (MainMenu.streckeSort); a track's release level follows its place in it.
+		static readonly int[] MenuOrder = { 0, 1, 3, 16, 7, 8, 2, 5, 10, 4, 14, 13, 9, 12, 11, 6, 15, 17, 18, 19 };
+		static Game game;
+		static Dictionary<string, GameObject> prefabs;
+
+		public static void Register(Game g) {
+			game = g;
+			prefabs = null;
+			Engine.SceneBuilders[First] = StarterScene;
+			Engine.SceneBuilders["Intro"] = () => RaceScene(true);
+			Engine.SceneBuilders["Main"] = () => RaceScene(false);
+		}
+
+		/// <summary>Every string field named url... points at the stand-in server, one path each.</summary>
+		public static void Urls(object c) {
+			foreach (FieldInfo f in c.GetType().GetFields())
+				if (f.FieldType == typeof(string) && f.Name.StartsWith("url"))
+					f.SetValue(c, game.ServerUrl + f.Name.Substring(3).ToLowerInvariant());
+		}
+
+		static void StarterScene() {
+			GameObject logo = Obj("Logo");
+			Add<Animation>(logo).clip = new AnimationClip { name = "WS net", length = 2 };
+			logo.SetActive(false);
+			Add<Starter>(Obj("Starter"), s => s.animation = logo);
+		}
+
+		internal static GameObject P(string name) {
+			if (prefabs == null) {
+				prefabs = new Dictionary<string, GameObject>();
+				BuildPrefabs();
+			}
+			return prefabs[name];
+		}
+
+		static void BuildPrefabs() {
+			GameObject events = Prefab("OpenIABEventManager");
+			Add<OpenIABEventManager>(events);
+
+			GameObject variables = Prefab("Variables", "Variables");
+			Add<Variables>(variables, v => { v.openIABEventManager = events; v.gameVersion = 1.1f; v.gameOpenIAB = true; v.store = "googlePlay"; });
+			Add<OpenIABShop>(variables, s => s.sku = new[] { "league_licence", "coins_1", "coins_2", "coins_3", "freebies", "gold" });
+			prefabs["Variables"] = variables;
+
+			GameObject network = Prefab("NetworkController", "NetworkController");
+			Add<NetworkView>(network);
+			Add<NetworkController>(network);
+			prefabs["NetworkController"] = network;
+
+			GameObject menu = Prefab("MainMenu");
+			Add<MainMenu>(menu, m => {
+				Urls(m);
+				Sized(m, "flagIcon", new NationFlag().FlagIndex("zw") + 1);
+				m.configTitel = new[] { "Motor", "Steering", "Umluft", "Kühler", "Dach" };
+				m.configBeschreibung = new[] { "Motor", "Steering", "Umluft", "Kühler", "Dach" };
+				foreach (string f in new[] { "configImage", "configMini", "configText" }) Sized(m, f, 5);
+				m.shopTitel = new[] { "League Licence", "Coins S", "Coins M", "Coins L", "Freebies", "Gold" };
+				m.shopBeschreibung = (string[])m.shopTitel.Clone();
+				foreach (string f in new[] { "shopImage", "shopBag", "shopText" }) Sized(m, f, 6);
+				GameObject cam = Prefab("Camera"); Add<Camera>(cam); Add<Animation>(cam);
+				GameObject frame = Prefab("CameraFrame"); Add<Camera>(frame);
+				m.cameraPrefab = cam; m.cameraFramePrefab = frame;
+			});
+			prefabs["MainMenu"] = menu;
+
+			prefabs["Boat"] = BoatPrefab();
+			for (int i = 0; i < Tracks; i++) prefabs["Strecke" + i] = TrackPrefab(i);
+		}
+
+		static GameObject BoatPrefab() {
+			GameObject master = Prefab("Boat");
+			GameObject boat = Obj("Boat", "Boat", master);
+			Add<Rigidbody>(boat, r => r.mass = 1000);
+			Box(boat, new Vector3(2, 1, 6), false);
+			Add<NetworkView>(boat);
+			Add<AudioSource>(boat);
+			Autopilot pilot = Add<Autopilot>(boat, a => a.enabled = false);
+			Add<PlayerController>(boat, p => p.enabled = false);
+			Add<BoatController>(boat, b => {
+				b.boatMaster = master; b.autopilot = pilot;
+				Children(b, "boatModel", "boatDriver", "boatPropeller1", "boatPropeller2", "boatAlarm", "boatZeigerLinks", "boatZeigerRechts",
+					"boatZiffernblattLinks", "boatZiffernblattRechts", "waterFlat", "foamEngine", "foamFloor", "foamSteam",
+					"splashLeft", "splashRight", "splashMiddle", "splashSideRight", "smokeEngine");
+				foreach (GameObject g in new[] { b.boatModel, b.boatZiffernblattLinks, b.boatZiffernblattRechts, b.foamEngine, b.foamSteam }) g.AddComponent<MeshRenderer>();
+				foreach (GameObject g in new[] { b.foamEngine, b.foamFloor, b.foamSteam, b.smokeEngine }) g.AddComponent<ParticleSystem>();
+				foreach (GameObject g in new[] { b.splashLeft, b.splashRight, b.splashMiddle, b.splashSideRight }) g.AddComponent<ParticleEmitter>();
+			});
+			return master;
+		}
+
+		static GameObject TrackPrefab(int nr) {
+			GameObject track = Prefab("Strecke" + nr, "Strecke");
+			// One course (001_part/data) serves every track: an oval around the origin, run anticlockwise,
+			// the start line across the south straight at x = 0. The tracks differ in name, laps, level, difficulty.
+			int place = System.Array.IndexOf(MenuOrder, nr);
+			Add<StreckenController>(track, s => {
+				s.autopilot = Text("autopilot.txt");
+				s.reglement = Text("reglement.txt");
+				s.streckenname = "Track " + nr;
+				s.beschreibung = "Oval course " + nr;
+				s.runden = nr == 0 ? 4 : 3;
+				s.rundenlaenge = 1;
+				s.cameraDistance = 1000;
+				s.damage = 100;
+				s.freigabelevel = System.Math.Max(1, (place + 1) / 2);
+				s.schwierigkeit = 1 + System.Math.Min(4, System.Math.Max(0, place - 1) / 4);
+				s.animation = "Strecke" + nr;
+				s.startposition = new[] { new Vector2(-10, -76), new Vector2(-18, -84), new Vector2(-26, -76), new Vector2(-34, -84),
+					new Vector2(-42, -76), new Vector2(-50, -84), new Vector2(-58, -76) };
+				s.startrotation = 90;
+				s.configuration = new float[7];
+			});
+			return track;
+		}
+
+		static void RaceScene(bool intro) {
+			Add<InputController>(Obj("InputController", "InputController"), Urls);
+
+			GameObject camera = Obj("Main Camera", "MainCamera");
+			Add<Camera>(camera);
+			Add<Animation>(camera);
+			Add<AudioSource>(camera);
+			GameObject playerCamera = Obj("CameraPlayer", null, camera);
+			Add<Camera>(playerCamera);
+			Add<CameraController>(camera, c => c.cameraPlayer = playerCamera);
+
+			GameObject water = Obj("WaterSurface", "WaterSurface", null, new Vector3(0, -1, 0));
+			Box(water, new Vector3(4000, 2, 4000), true);
+			Add<WaterSurface>(water);
+
+			Add<Light>(Obj("MainLight", "MainLight"));
+			Add<Light>(Obj("WaterLight", "WaterLight"));
+			Obj("Environment", "Environment");
+			GameObject terrain = Obj("Terrain", "Terrain", null, new Vector3(-2000, -30, -2000));
+			Add<Terrain>(terrain, t => t.terrainData = new TerrainData());
+
+			GameObject controller = Obj("GameController", "GameController");
+			GameObject gui = Obj("GameGUI", "GameGUI");
+			Add<NetworkView>(controller);
+			Add<AudioSource>(controller);
+			Add<GameController>(controller, g => {
+				Urls(g);
+				g.variablesPrefab = P("Variables");
+				g.networkControllerPrefab = P("NetworkController");
+				g.mainMenu = P("MainMenu");
+				g.boatPrefab = P("Boat");
+				g.strecke = new GameObject[Tracks];
+				for (int i = 0; i < Tracks; i++) g.strecke[i] = P("Strecke" + i);
+				Sized(g, "boatTexture", 7);
+				g.boatColor = new[] { Color.white, Color.red, Color.green, Color.yellow, Color.gray, new Color(0, 0, 1), new Color(1, 0.5f, 0) };
+				g.textData = Add<GUIText>(Obj("TextData", null, controller));
+			});
+			controller.GetComponent<GameController>().gameObjectGUI = gui;
+			Add<GameGUI>(gui, g => {
+				Children(g, "radarCamera", "radarNavigation", "radar", "textSpeed", "textSpeedKmh", "textTime", "textInfo", "textHighscore",
+					"textRankingName", "textRankingTime", "boxSpeed", "boxTime", "boxInfo", "boxRanking", "boxRadar", "muenze");
+				g.radarCamera.AddComponent<Camera>();
+				g.rotatorPrefab = Prefab("Rotator");
+				g.radarBoat = new GameObject[Boats];
+				g.dotRanking = new GUITexture[Boats];
+				for (int i = 0; i < Boats; i++) {
+					g.radarBoat[i] = Obj("RadarBoat" + i, null, g.radar);
+					g.dotRanking[i] = Add<GUITexture>(Obj("DotRanking" + i, null, gui));
+				}
+			});
+
+			if (intro) {
+				GameObject black = Obj("Black", null);
+				Add<MeshRenderer>(black);
+				Add<IntroController>(Obj("IntroController", "IntroController"), c => { c.black = black; c.textInfo = new TextAsset { name = "textInfo", text = "textInfo" }; });
+				GameObject logo = Obj("LogoAnimation", "LogoAnimation");
+				Add<LogoAnimation>(logo, l => {
+					Children(l, "background", "alreRex", "water1", "water2", "water3", "entertainment");
+					foreach (GameObject g in new[] { l.background, l.alreRex, l.water1, l.water2, l.water3, l.entertainment }) Add<MeshRenderer>(g);
+				});
+			}
+		}
+	}
+}

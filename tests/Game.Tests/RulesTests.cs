@@ -1,0 +1,63 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests {
+	// The game's own rules that need no frame loop: level prizes and steps, the profile's hash check.
+	public class RulesTests {
+		public RulesTests() { Fresh.Engine(); }
+
+		[Fact]
+		public void LevelPrizesAndStepTracksFollowTheTables() {
+			Variables v = new GameObject("Variables").AddComponent<Variables>();
+			Assert.Equal(0, v.LevelStartgebuehr(0));
+			Assert.Equal(100, v.LevelStartgebuehr(3));
+			Assert.Equal(0, v.LevelSiegpraemie(0, 1));
+			Assert.Equal(300, v.LevelSiegpraemie(2, 1));
+			Assert.Equal(100, v.LevelSiegpraemie(2, 3));
+			Assert.Equal(0, v.LevelSiegpraemie(2, 4));
+			Assert.Equal(0, v.LevelHighscorepraemieOwn(4, false));
+			Assert.Equal(70, v.LevelHighscorepraemieOwn(4, true));
+			Assert.Equal(8, v.LevelStepStrecke(2, 3));
+			Assert.Equal(0, v.LevelStepStrecke(11, 0));
+			Assert.Equal(150, v.LevelSteppraemie(2, 3, 8, 1));
+			Assert.Equal(0, v.LevelSteppraemie(2, 3, 7, 1));
+			Assert.Equal(0, v.LevelSteppraemie(2, 3, 8, 2));
+		}
+
+		[Fact]
+		public void ProfileKeepsSavedMoneyAndResetsTamperedMoney() {
+			UserProfile up = new UserProfile(1);
+			up.SaveLevel(3, 2);
+			up.SaveMoney(500);
+			Assert.Equal(500, new UserProfile(1).money);
+			Assert.Equal(3, new UserProfile(1).level);
+
+			PlayerPrefs.SetInt("PlayerMoney1", 99999);
+			UserProfile tampered = new UserProfile(1);
+			Assert.Equal(0, tampered.money);
+			Assert.Equal(1, tampered.level);
+			Assert.Equal(-1, PlayerPrefs.GetInt("PlayerMoney1", -1));
+		}
+	}
+
+	static class Fresh {
+		// A new engine with an empty data folder (PlayerPrefs, persistentDataPath).
+		public static string Engine() {
+			string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			UnityEngine.Engine.Reset();
+			UnityEngine.Engine.DataPath = dir;
+			UnityEngine.Engine.GameAssembly = typeof(Variables).Assembly;
+			PlayerPrefs.Reload();
+			return dir;
+		}
+
+		// The host's game on a new data folder, its scenes registered; the server URL is not served.
+		public static Host.Game Game() {
+			return new Host.Game(Engine(), "http://127.0.0.1:9/");
+		}
+	}
+}
