@@ -57,7 +57,12 @@ namespace Host {
 			if (w.Length == 0) return true;
 			switch (w[0]) {
 			case "run": Engine.Run(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
-			case "screen": foreach (Drawn d in GUI.Screen) output.WriteLine(d); break;
+			case "screen":
+				foreach (Drawn d in GUI.Screen) output.WriteLine(d);
+				// The GUIText lines that the scene shows over the 3D view (speed, time, ranking, messages).
+				foreach (GameObject g in Engine.Objects) foreach (GUIText t in g.components.OfType<GUIText>()) if (t.enabled && t.text != "")
+					output.WriteLine("GUIText " + g.name + " " + t.text.Replace("\n", " | "));
+				break;
 			case "click": Click(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)); break;
 			case "button":
 				Drawn b = GUI.Screen.LastOrDefault(d => d.kind == "Button" && d.text == w[1])

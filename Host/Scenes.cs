@@ -83,7 +83,7 @@ namespace Host {
 			GameObject master = Prefab("Boat");
 			GameObject boat = Obj("Boat", "Boat", master);
 			Add<Rigidbody>(boat, r => r.mass = 1000);
-			Box(boat, new Vector3(2, 1, 6), false);
+			Box(boat, new Vector3(2, 2, 6.5f), false);
 			Add<NetworkView>(boat);
 			Add<AudioSource>(boat);
 			Autopilot pilot = Add<Autopilot>(boat, a => a.enabled = false);
@@ -134,7 +134,7 @@ namespace Host {
 			Add<AudioSource>(camera);
 			GameObject playerCamera = Obj("CameraPlayer", null, camera);
 			Add<Camera>(playerCamera);
-			Add<CameraController>(camera, c => c.cameraPlayer = playerCamera);
+			Add<CameraController>(camera, c => { c.cameraPlayer = playerCamera; c.distanceCockpit = 1; c.heightCockpit = 1.5f; c.toleranceCockpit = 0.3f; c.angle = 10; c.switchtime = 2; });
 
 			GameObject water = Obj("WaterSurface", "WaterSurface", null, new Vector3(0, -1, 0));
 			Box(water, new Vector3(4000, 2, 4000), true);
@@ -163,15 +163,18 @@ namespace Host {
 				g.textData = Add<GUIText>(Obj("TextData", null, controller));
 			});
 			controller.GetComponent<GameController>().gameObjectGUI = gui;
+			Add<AudioSource>(gui);
 			Add<GameGUI>(gui, g => {
 				Children(g, "radarCamera", "radarNavigation", "radar", "textSpeed", "textSpeedKmh", "textTime", "textInfo", "textHighscore",
 					"textRankingName", "textRankingTime", "boxSpeed", "boxTime", "boxInfo", "boxRanking", "boxRadar", "muenze");
 				g.radarCamera.AddComponent<Camera>();
+				g.muenze.gameObject.AddComponent<AudioSource>();
 				g.rotatorPrefab = Prefab("Rotator");
 				g.radarBoat = new GameObject[Boats];
 				g.dotRanking = new GUITexture[Boats];
 				for (int i = 0; i < Boats; i++) {
 					g.radarBoat[i] = Obj("RadarBoat" + i, null, g.radar);
+					g.radarBoat[i].AddComponent<MeshRenderer>();
 					g.dotRanking[i] = Add<GUITexture>(Obj("DotRanking" + i, null, gui));
 				}
 			});

@@ -6,6 +6,6 @@ public class WaterSurface : MonoBehaviour {
 	public Vector3 wavePosition;
 
 	void FixedUpdate () {
-		wavePosition = new Vector3(Mathf.Sin(Time.time * 0.8f), 0f, Mathf.Cos(Time.time * 0.6f)) * 0.05f;
+		wavePosition = new Vector3(Mathf.Sin(Time.time * 0.8f), 0f, Mathf.Cos(Time.time * 0.6f)) * 0.01f;
 	}
 }

@@ -1,0 +1,52 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+	// Jobs 2, 5, 6: boats driven by their own BoatController and Autopilot on the course, a race from the menu.
+	public class RaceTests : System.IDisposable {
+		readonly GameServer.Server server = GameServer.Server.Start();
+		readonly Host.Game game;
+
+		public RaceTests() { game = Fresh.Game(server); }
+		public void Dispose() { server.Dispose(); }
+
+		void Do(params string[] commands) { foreach (string c in commands) game.Command(c, TextWriter.Null); }
+		static Transform[] Boats() { return Engine.Objects.Where(g => g.name == "Boat" && g.transform.parent != null).Select(g => g.transform).ToArray(); }
+		static GameController Controller() { return Engine.Objects.Select(g => g.GetComponent<GameController>()).First(c => c != null); }
+
+		[Fact]
+		public void IntroBoatsFloatAtTheWaterLevelAndFollowTheCourse() {
+			game.Start();
+			Engine.Run(11);
+			Vector3[] before = Boats().Select(b => b.position).ToArray();
+			Assert.Equal(5, before.Length);
+			Engine.Run(8);
+			Transform[] after = Boats();
+			for (int i = 0; i < 5; i++) {
+				Assert.InRange(after[i].position.y, 0f, 1.2f);
+				Assert.True(after[i].position.x - before[i].x > 20, "boat " + i + " moved along the south straight");
+			}
+		}
+
+		[Fact]
+		public void CoopRaceFromTheMenuEndsOnTheRaceEndScreenWithTheFinishBonus() {
+			game.Start();
+			Do("run 28", "button Home", "run 1", "button Race", "run 1", "button Select", "run 1", "click 80 580", "run 1");
+			Assert.Contains(GUI.Screen, d => d.text == "trainer drives your boat");
+			Do("button Select", "run 60");
+			GameController gc = Controller();
+			Assert.Equal(2, gc.rennenStatus);
+			Assert.All(Enumerable.Range(0, 7), i => Assert.True(gc.BoatPositionCounter(i) > 10));
+			Do("run 140");
+			Assert.All(gc.boatStatus, s => Assert.Equal(3, s));
+			UserProfile player = new UserProfile(0);
+			Assert.Equal(10, player.money);
+			Assert.Equal(0f, player.LoadTrackTime(1));
+			Do("button Menu", "run 3");
+			Assert.Contains(GUI.Screen, d => d.kind == "Label" && d.text == "Prize Money");
+			Assert.Contains(GUI.Screen, d => d.kind == "Label" && d.text == "10");
+		}
+	}
+}
