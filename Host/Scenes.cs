@@ -63,8 +63,10 @@ namespace Host {
 			Add<MainMenu>(menu, m => {
 				Urls(m);
 				Sized(m, "flagIcon", new NationFlag().FlagIndex("zw") + 1);
-				m.configTitel = new[] { "Motor", "Steering", "Umluft", "Kühler", "Dach" };
-				m.configBeschreibung = new[] { "Motor", "Steering", "Umluft", "Kühler", "Dach" };
+				// The workshop's five profile values, named as PlayerController feeds them to the boat's seven
+				// (value 2 feeds Umluft and Kühler, value 3 Dach and Ölsack, value 4 Tasmania).
+				m.configTitel = new[] { "Motor", "Steering", "Umluft", "Dach", "Tasmania" };
+				m.configBeschreibung = new[] { "Motor", "Steering", "Umluft and Kühler", "Dach and Ölsack", "Tasmania" };
 				foreach (string f in new[] { "configImage", "configMini", "configText" }) Sized(m, f, 5);
 				m.shopTitel = new[] { "League Licence", "Coins S", "Coins M", "Coins L", "Freebies", "Gold" };
 				m.shopBeschreibung = (string[])m.shopTitel.Clone();
