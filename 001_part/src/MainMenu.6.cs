@@ -121,7 +121,7 @@ public partial class MainMenu : MonoBehaviour {
 		textArialBold14.alignment = TextAnchor.UpperRight;
 		GUI.Label(new Rect(frame.x + z16, frame.y + z8,  frame.width - z32, z64), "Balance",               textArialBold30);
 		GUI.Label(new Rect(frame.x + z16, frame.y + 12*zoom,  frame.width - z32, z64), "configures ratio of all modifications",            textArial16);
-		GUI.Label(new Rect(frame.x + z16, frame.y + z32 + z8,  frame.width - z32, z64), level + "% upgradad", textArialBold14);
+		GUI.Label(new Rect(frame.x + z16, frame.y + z32 + z8,  frame.width - z32, z64), level + "% upgraded", textArialBold14);
 		textArialBold14.alignment = TextAnchor.UpperLeft;
 		textArial16.alignment = TextAnchor.UpperLeft;
 
