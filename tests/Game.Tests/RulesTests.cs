@@ -55,9 +55,9 @@ namespace Game.Tests {
 			return dir;
 		}
 
-		// The host's game on a new data folder, its scenes registered; the server URL is not served.
-		public static Host.Game Game() {
-			return new Host.Game(Engine(), "http://127.0.0.1:9/");
+		// The host's game on a new data folder (or on dir, as a restart), its scenes registered; the server URL is not served.
+		public static Host.Game Game(string dir = null) {
+			return new Host.Game(dir ?? Engine(), "http://127.0.0.1:9/");
 		}
 	}
 }
