@@ -144,11 +144,19 @@ namespace UnityEngine {
 		public int prototypeIndex;
 	}
 	public class TerrainData : Object {
-		public TreeInstance[] treeInstances = new TreeInstance[0];
+		TreeInstance[] trees = new TreeInstance[0];
+		/// <summary>Height of the flat surface above the terrain's origin, set by the host.</summary>
+		internal float flatHeight;
+		// As in Unity, the tree list is handed out and taken in as a copy.
+		public TreeInstance[] treeInstances {
+			get { return (TreeInstance[])trees.Clone(); }
+			set { trees = (TreeInstance[])value.Clone(); }
+		}
 	}
 	public class Terrain : Component {
 		public TerrainData terrainData;
-		public float SampleHeight(Vector3 worldPosition) { return 0; }
+		/// <summary>The surface height under a point, from the terrain's origin; the stand-in's terrain is flat.</summary>
+		public float SampleHeight(Vector3 worldPosition) { return terrainData != null ? terrainData.flatHeight : 0; }
 	}
 
 	public class LightmapData { }
