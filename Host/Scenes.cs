@@ -175,6 +175,7 @@ namespace Host {
 					g.dotRanking[i] = Add<GUITexture>(Obj("DotRanking" + i, null, gui));
 				}
 			});
+			Scenery.Build(terrain, gui);
 
 			if (intro) {
 				GameObject black = Obj("Black", null);
