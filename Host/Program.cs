@@ -100,6 +100,12 @@ namespace Host {
 				string.Join(",", g.components.Where(c => !(c is Transform)).Select(c => c.GetType().Name)));
 			MeshFilter mf = g.GetComponent<MeshFilter>();
 			if (mf != null) s += " vertices " + mf.mesh.vertices.Length + " triangles " + mf.mesh.triangles.Length / 3;
+			MeshCollider mc = g.GetComponent<MeshCollider>();
+			if (mc != null && mc.sharedMesh != null) s += " collider vertices " + mc.sharedMesh.vertices.Length + " triangles " + mc.sharedMesh.triangles.Length / 3;
+			ParticleSystem ps = g.GetComponent<ParticleSystem>();
+			if (ps != null) s += string.Format(CultureInfo.InvariantCulture, " particle size {0:0.00}", ps.startSize);
+			LineRenderer line = g.GetComponent<LineRenderer>();
+			if (line != null) s += line.enabled ? " line on" : " line off";
 			return s;
 		}
 
