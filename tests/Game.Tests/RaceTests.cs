@@ -39,14 +39,15 @@ namespace Game.Tests {
 			GameController gc = Controller();
 			Assert.Equal(2, gc.rennenStatus);
 			Assert.All(Enumerable.Range(0, 7), i => Assert.True(gc.BoatPositionCounter(i) > 10));
+			int money = new UserProfile(0).money;
 			Do("run 140");
 			Assert.All(gc.boatStatus, s => Assert.Equal(3, s));
 			UserProfile player = new UserProfile(0);
-			Assert.Equal(10, player.money);
+			Assert.Equal(money + 10, player.money);
 			Assert.Equal(0f, player.LoadTrackTime(1));
 			Do("button Menu", "run 3");
 			Assert.Contains(GUI.Screen, d => d.kind == "Label" && d.text == "Prize Money");
-			Assert.Contains(GUI.Screen, d => d.kind == "Label" && d.text == "10");
+			Assert.Contains(GUI.Screen, d => d.kind == "Label" && d.text == player.money.ToString());
 		}
 	}
 }
