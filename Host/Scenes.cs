@@ -51,7 +51,8 @@ namespace Host {
 
 			GameObject variables = Prefab("Variables", "Variables");
 			Add<Variables>(variables, v => { v.openIABEventManager = events; v.gameVersion = 1.1f; v.gameOpenIAB = true; v.store = "googlePlay"; });
-			Add<OpenIABShop>(variables, s => s.sku = new[] { "league_licence", "coins_1", "coins_2", "coins_3", "freebies", "gold" });
+			// One SKU per product that the shop's carousel sells (MainMenu.ShopOrder 0..5), in that order.
+			Add<OpenIABShop>(variables, s => s.sku = new[] { "driving_license", "freebie_1", "freebies_3", "coins_5000", "coins_10000", "pro_pack" });
 			prefabs["Variables"] = variables;
 
 			GameObject network = Prefab("NetworkController", "NetworkController");
@@ -66,9 +67,10 @@ namespace Host {
 				m.configTitel = new[] { "Motor", "Steering", "Umluft", "Kühler", "Dach" };
 				m.configBeschreibung = new[] { "Motor", "Steering", "Umluft", "Kühler", "Dach" };
 				foreach (string f in new[] { "configImage", "configMini", "configText" }) Sized(m, f, 5);
-				m.shopTitel = new[] { "League Licence", "Coins S", "Coins M", "Coins L", "Freebies", "Gold" };
+				// The products of MainMenu.ShopOrder (and shopCost); the last one is the free bonus, not in the carousel.
+				m.shopTitel = new[] { "Driving License 24h", "Freebie", "3 Freebies", "5000 Coins", "10000 Coins", "Pro Pack", "1000 Coins" };
 				m.shopBeschreibung = (string[])m.shopTitel.Clone();
-				foreach (string f in new[] { "shopImage", "shopBag", "shopText" }) Sized(m, f, 6);
+				foreach (string f in new[] { "shopImage", "shopBag", "shopText" }) Sized(m, f, m.shopTitel.Length);
 				GameObject cam = Prefab("Camera"); Add<Camera>(cam); Add<Animation>(cam);
 				GameObject frame = Prefab("CameraFrame"); Add<Camera>(frame);
 				m.cameraPrefab = cam; m.cameraFramePrefab = frame;
