@@ -29,6 +29,13 @@ namespace Game.Tests {
 			return w.ToString();
 		}
 
+		// WWW answers in real time while frames run on: runs frames until the text is drawn (at most 10 s).
+		string Until(string text, params string[] commands) {
+			string screen = Screen(commands);
+			for (int i = 0; i < 100 && !screen.Contains(text); i++) { System.Threading.Thread.Sleep(100); screen = Screen("run 0.1"); }
+			return screen;
+		}
+
 		// The carousel's last product, then its order-id button, an id typed into both fields.
 		string OrderIdScreen(string id) {
 			for (int i = 0; i < 5; i++) Screen("click 1200 300", "run 0.5");
@@ -60,7 +67,7 @@ namespace Game.Tests {
 			string order = NewOrder(0);
 			string idScreen = OrderIdScreen(order.Substring(0, 7));
 			Assert.DoesNotContain("Button [882,560,186,46] Confirm", idScreen);	// a short id is refused
-			idScreen = Screen("type " + order.Substring(7), "button Confirm", "run 1");
+			idScreen = Until("There is no processed payment", "type " + order.Substring(7), "button Confirm", "run 0.1");
 			Assert.Contains("There is no processed payment available for this order ID!", idScreen);
 			Credited(0, 0, 0);
 		}
@@ -79,12 +86,12 @@ namespace Game.Tests {
 			string order = NewOrder(2);
 			server.MarkOrderPaid(order);
 			OrderIdScreen(order);
-			Assert.Contains("Your purchase has completed successfully.", Screen("button Confirm", "run 1"));
+			Assert.Contains("Your purchase has completed successfully.", Until("completed successfully", "button Confirm", "run 0.1"));
 			Credited(5000, 3, 1);
 			// The paid order is redeemed once.
 			Screen("button Back", "run 0.5");
 			OrderIdScreen(order);
-			Assert.Contains("There is no processed payment", Screen("button Confirm", "run 1"));
+			Assert.Contains("There is no processed payment", Until("There is no processed payment", "button Confirm", "run 0.1"));
 			Credited(5000, 3, 1);
 		}
 	}
