@@ -49,5 +49,32 @@ namespace Game.Tests {
 			Assert.Contains(GUI.Screen, d => d.kind == "Label" && d.text == "Prize Money");
 			Assert.Contains(GUI.Screen, d => d.kind == "Label" && d.text == player.money.ToString());
 		}
+	
+
+		[Fact]
+		public void LeagueRaceAtLevelOneDrivenByThePlayerPaysThePrizeAndSavesTheHighscores() {
+			game.Start();
+			Do("run 28", "button Home", "run 1", "button Race", "run 1", "button Select", "run 1", "button Select", "run 12");
+			GameController gc = Controller();
+			Driver d = new Driver(game);
+			for (int k = 0; k < 30 && gc.boatStatus[0] != 3; k++) d.Drive(10);
+			Assert.Equal(3, gc.boatStatus[0]);
+			Variables v = Engine.Objects.Select(g => g.GetComponent<Variables>()).First(x => x != null);
+			int money = new UserProfile(0).money;
+			Do("run 10", "button Menu", "run 15");
+			UserProfile player = new UserProfile(0);
+			Assert.Equal(money + 10 + v.LevelSiegpraemie(1, gc.rennenErgebnis) + v.LevelHighscorepraemieOwn(1, true), player.money);
+			Assert.Contains(GUI.Screen, x => x.kind == "Label" && x.text == v.LevelSiegpraemie(1, gc.rennenErgebnis).ToString());
+			Assert.True(player.LoadTrackTime(1) > 100);
+			Assert.StartsWith("<lap0><0>", PlayerPrefs.GetString("Highscore1", ""));
+			string online = new System.Net.Http.HttpClient().PostAsync(server.Url + "onlinehighscoreload",
+				new System.Net.Http.FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("Track", "1") })).Result.Content.ReadAsStringAsync().Result;
+			Assert.Contains("<lap2>", online);
+			// The next race on the track compares with both records: the online one (top line) and the local one.
+			Do("button Back", "run 1", "button Race", "run 1", "button Select", "run 1", "button Select", "run 1");
+			new Driver(game).Drive(10);
+			string[] records = Engine.Objects.First(g => g.name == "textHighscore").GetComponent<GUIText>().text.Split('\n');
+			Assert.All(records, r => Assert.NotEqual("-", r));
+		}
 	}
 }
