@@ -96,6 +96,7 @@ namespace UnityEngine {
 	public static class AudioListener {
 		public static float volume = 1;
 		public static bool pause;
+		internal static void Reset() { volume = 1; pause = false; }
 	}
 
 	public class AnimationState {
@@ -161,12 +162,15 @@ namespace UnityEngine {
 
 	public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
 	public static class QualitySettings {
-		public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+		// The game's project has four levels, one per anti-aliasing step that the graphics menu
+		// labels them with (off, 2x, 4x, 8x); the menu indexes those labels by the level.
+		public static string[] names = { "AA off", "AA 2x", "AA 4x", "AA 8x" };
 		static int level = 3;
 		public static int pixelLightCount = 1, vSyncCount;
 		public static AnisotropicFiltering anisotropicFiltering;
 		public static int GetQualityLevel() { return level; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, names.Length - 1); }
+		internal static void Reset() { level = 3; pixelLightCount = 1; vSyncCount = 0; anisotropicFiltering = AnisotropicFiltering.Disable; }
 	}
 
 	public struct Resolution {
@@ -181,6 +185,7 @@ namespace UnityEngine {
 			new Resolution { width = 800, height = 600 }, new Resolution { width = 1024, height = 768 },
 			new Resolution { width = 1280, height = 720 }, new Resolution { width = 1920, height = 1080 } };
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+		internal static void Reset() { width = 1280; height = 720; fullScreen = false; showCursor = true; sleepTimeout = 0; }
 	}
 	public static class SleepTimeout {
 		public const int NeverSleep = -1, SystemSetting = -2;
