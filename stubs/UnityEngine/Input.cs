@@ -36,7 +36,15 @@ namespace UnityEngine {
 		/// <summary>Host: holds a key (a KeyCode name, a key name such as "p", or "joystick button N") for one frame or until released.</summary>
 		public static void Press(string key, bool once) { held.Add(key); if (once) pressed.Add(key); }
 		public static void Release(string key) { held.Remove(key); }
-		public static void SetAxis(string name, float value) { axes[name] = value; }
+		/// <summary>Host: sets an axis by the name the game asks for ("Axis1", "Key X", ...); "acceleration.x" (.y, .z) tilts the device.</summary>
+		public static void SetAxis(string name, float value) {
+			switch (name.ToLowerInvariant()) {
+			case "acceleration.x": acceleration.x = value; break;
+			case "acceleration.y": acceleration.y = value; break;
+			case "acceleration.z": acceleration.z = value; break;
+			default: axes[name] = value; break;
+			}
+		}
 		public static void PlugJoystick(string name) { joysticks.Add(name); }
 
 		static string KeyName(KeyCode k) {
