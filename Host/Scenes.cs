@@ -2,6 +2,7 @@
 // exist: the first scene (Starter), "Intro" and "Main", and the prefabs that the scripts
 // instantiate. Inspector values are the plainest that the code works with; art is placeholder.
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using static Host.Build;
@@ -10,8 +11,6 @@ namespace Host {
 	static class Scenes {
 		public const string First = "Starter";
 		public const int Tracks = 20, Boats = 7;
-		// The menu's order of the tracks (MainMenu.streckeSort); a track's release level follows its place in it.
-		static readonly int[] MenuOrder = { 0, 1, 3, 16, 7, 8, 2, 5, 10, 4, 14, 13, 9, 12, 11, 6, 15, 17, 18, 19 };
 		static Game game;
 		static Dictionary<string, GameObject> prefabs;
 
@@ -108,7 +107,11 @@ namespace Host {
 			GameObject track = Prefab("Strecke" + nr, "Strecke");
 			// One course (001_part/data) serves every track: an oval around the origin, run anticlockwise,
 			// the start line across the south straight at x = 0. The tracks differ in name, laps, level, difficulty.
-			int place = System.Array.IndexOf(MenuOrder, nr);
+			// A track is released at the first level whose level steps race on it (Variables' step table).
+			Variables steps = P("Variables").GetComponent<Variables>();
+			int release = 1;
+			while (release <= steps.levelMax && !Enumerable.Range(0, steps.sublevelMax).Any(sub => steps.LevelStepStrecke(release, sub) == nr)) release++;
+			if (release > steps.levelMax) release = 1;
 			Add<StreckenController>(track, s => {
 				s.autopilot = Text("autopilot.txt");
 				s.reglement = Text("reglement.txt");
@@ -118,8 +121,8 @@ namespace Host {
 				s.rundenlaenge = 1;
 				s.cameraDistance = 1000;
 				s.damage = 100;
-				s.freigabelevel = System.Math.Max(1, (place + 1) / 2);
-				s.schwierigkeit = 1 + System.Math.Min(4, System.Math.Max(0, place - 1) / 4);
+				s.freigabelevel = release;
+				s.schwierigkeit = 1 + System.Math.Min(4, (release - 1) / 2);
 				s.animation = "Strecke" + nr;
 				s.startposition = new[] { new Vector2(-10, -76), new Vector2(-18, -84), new Vector2(-26, -76), new Vector2(-34, -84),
 					new Vector2(-42, -76), new Vector2(-50, -84), new Vector2(-58, -76) };

@@ -76,5 +76,26 @@ namespace Game.Tests {
 			string[] records = Engine.Objects.First(g => g.name == "textHighscore").GetComponent<GUIText>().text.Split('\n');
 			Assert.All(records, r => Assert.NotEqual("-", r));
 		}
+	
+
+		[Fact]
+		public void LevelTwoRaceWithoutLicenceWaitsOnTheLicenceScreenAndTakesTheEntryFee() {
+			// A profile that has reached level 2 and earned money, saved through the game's own profile code.
+			UserProfile up = new UserProfile(1);
+			up.SaveLevel(2, 0);
+			up.SaveMoney(1000);
+			game.Start();
+			Do("run 28", "button Home", "run 1", "button Race", "run 1", "button Select", "run 1");
+			Variables v = Engine.Objects.Select(g => g.GetComponent<Variables>()).First(x => x != null);
+			Assert.Equal(0, v.gameLicense);
+			Do("button Select", "run 5");
+			Assert.Contains(GUI.Screen, d => d.kind == "Button" && d.text == "Shop");
+			Assert.Equal("Intro", Application.loadedLevelName);
+			Do("run 50");
+			Assert.Equal("Main", Application.loadedLevelName);
+			Do("run 10");
+			Assert.Equal(1000 - v.LevelStartgebuehr(2), new UserProfile(0).money);
+			Assert.Equal(0, PlayerPrefs.GetInt("LeagueLicense", 0));
+		}
 	}
 }
