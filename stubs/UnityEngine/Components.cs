@@ -8,20 +8,22 @@ namespace UnityEngine {
 
 	public class Texture : Object {
 		public int width = 64, height = 64;
+		internal Texture() { }
 		public static void SetGlobalAnisotropicFilteringLimits(int forcedMin, int globalMax) { }
 	}
 	public class Texture2D : Texture {
 		internal Color[] pixels;
-		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
+		internal Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
 		internal void SetPixel(int x, int y, Color c) { pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)] = c; }
 		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 	}
 	public class TextAsset : Object {
 		public string text = "";
+		internal TextAsset() { }
 	}
 	public class AudioClip : Object { }
 	public class AnimationClip : Object {
-		public float length = 1;
+		internal float length = 1;
 	}
 	public class Material : Object {
 		public Color color = Color.white;
@@ -77,7 +79,7 @@ namespace UnityEngine {
 		public float[] layerCullDistances = new float[32];
 		public CameraClearFlags clearFlags;
 	}
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { SolidColor = 2 }
 
 	public class Light : Behaviour {
 		public float intensity = 1;
@@ -88,7 +90,7 @@ namespace UnityEngine {
 		public bool loop;
 		public float volume = 1, pitch = 1, minDistance = 1, maxDistance = 500;
 		public int priority = 128;
-		public bool isPlaying { get; internal set; }
+		internal bool isPlaying { get; set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
@@ -101,7 +103,8 @@ namespace UnityEngine {
 
 	public class AnimationState {
 		public float speed = 1;
-		public AnimationClip clip;
+		internal AnimationClip clip;
+		internal AnimationState() { }
 	}
 	public class Animation : Behaviour {
 		public AnimationClip clip;
@@ -137,7 +140,6 @@ namespace UnityEngine {
 	public class GUITexture : Behaviour {
 		public Color color = Color.gray;
 		public Rect pixelInset;
-		public Texture texture;
 	}
 
 	public struct TreeInstance {
@@ -146,6 +148,7 @@ namespace UnityEngine {
 	}
 	public class TerrainData : Object {
 		TreeInstance[] trees = new TreeInstance[0];
+		internal TerrainData() { }
 		/// <summary>Height of the flat surface above the terrain's origin, set by the host.</summary>
 		internal float flatHeight;
 		// As in Unity, the tree list is handed out and taken in as a copy.
@@ -160,7 +163,7 @@ namespace UnityEngine {
 		public float SampleHeight(Vector3 worldPosition) { return terrainData != null ? terrainData.flatHeight : 0; }
 	}
 
-	public class LightmapData { }
+	public class LightmapData { internal LightmapData() { } }
 	public static class LightmapSettings {
 		public static LightmapData[] lightmaps = new LightmapData[0];
 	}
@@ -168,7 +171,7 @@ namespace UnityEngine {
 		public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1);
 	}
 
-	public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
+	public enum AnisotropicFiltering { Disable = 0, ForceEnable = 2 }
 	public static class QualitySettings {
 		// The game's project has four levels, one per anti-aliasing step that the graphics menu
 		// labels them with (off, 2x, 4x, 8x); the menu indexes those labels by the level.
@@ -186,7 +189,8 @@ namespace UnityEngine {
 	}
 	public static class Screen {
 		public static int width = 1280, height = 720;
-		public static bool showCursor = true, fullScreen;
+		public static bool showCursor = true;
+		internal static bool fullScreen;
 		public static int sleepTimeout;
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 		public static Resolution[] resolutions = {
@@ -196,7 +200,7 @@ namespace UnityEngine {
 		internal static void Reset() { width = 1280; height = 720; fullScreen = false; showCursor = true; sleepTimeout = 0; }
 	}
 	public static class SleepTimeout {
-		public const int NeverSleep = -1, SystemSetting = -2;
+		public const int NeverSleep = -1;
 	}
 	public static class SystemInfo {
 		public static string graphicsDeviceName = "Stand-in";

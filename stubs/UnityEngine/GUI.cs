@@ -7,31 +7,34 @@ using System.Text.RegularExpressions;
 
 namespace UnityEngine {
 
-	public enum EventType { MouseDown = 0, MouseUp = 1, KeyDown = 4, Repaint = 7, Layout = 8 }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum EventType { MouseDown = 0, MouseUp = 1, KeyDown = 4, Repaint = 7 }
+	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, LowerLeft = 6 }
 
 	public class Event {
 		public EventType type;
 		public Vector2 mousePosition;
 		public KeyCode keyCode;
 		internal char character;
+		internal Event() { }
 		public bool isKey { get { return type == EventType.KeyDown; } }
 		public static Event current { get; internal set; } = new Event { type = EventType.Repaint };
 	}
 
 	public class GUIContent {
-		public string text;
+		internal string text;
 		public GUIContent(string text) { this.text = text; }
 	}
 	public class RectOffset {
-		public int left, right, top, bottom;
+		public int top, bottom;
+		internal RectOffset() { }
 	}
 	public class GUIStyle {
 		public int fontSize;
 		public float fixedWidth, fixedHeight;
 		public TextAnchor alignment;
 		public RectOffset overflow = new RectOffset();
-		public string name = "";
+		internal string name = "";
+		internal GUIStyle() { }
 
 		float LineHeight { get { return (fontSize > 0 ? fontSize : 12) * 1.2f; } }
 		static string Plain(string t) { return Regex.Replace(t ?? "", "<[^>]+>", ""); }
@@ -51,8 +54,9 @@ namespace UnityEngine {
 	}
 	public class GUISkin : Object {
 		public GUIStyle box = new GUIStyle(), button = new GUIStyle(), textField = new GUIStyle(),
-			horizontalSlider = new GUIStyle(), horizontalSliderThumb = new GUIStyle(), label = new GUIStyle();
+			horizontalSlider = new GUIStyle(), horizontalSliderThumb = new GUIStyle();
 		public GUIStyle[] customStyles = new GUIStyle[0];
+		internal GUISkin() { }
 	}
 
 	/// <summary>One thing drawn in the Repaint pass, in screen coordinates.</summary>
@@ -111,6 +115,7 @@ namespace UnityEngine {
 		static Rect ToScreen(Rect r) { return new Rect(r.x + offset.x, r.y + offset.y, r.width, r.height); }
 		static bool Visible(Rect s) { return s.x < clip.xMax && s.xMax > clip.x && s.y < clip.yMax && s.yMax > clip.y; }
 		static bool Hit(Rect s, Vector2 p) { return s.Contains(p) && clip.Contains(p); }
+		static bool Same(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
 		static void Record(string kind, Rect r, string text) {
 			Rect s = ToScreen(r);
 			if (Event.current.type == EventType.Repaint && Visible(s)) recording.Add(new Drawn { kind = kind, rect = s, text = text ?? "" });
@@ -170,7 +175,7 @@ namespace UnityEngine {
 			Rect s = ToScreen(position);
 			Event e = Event.current;
 			if (e.type == EventType.MouseDown && Hit(s, mouse)) { focusRect = s; focusName = name; }
-			bool focused = (name != null && name == focusName) || (focusRect.HasValue && focusRect.Value == s);
+			bool focused = (name != null && name == focusName) || (focusRect.HasValue && Same(focusRect.Value, s));
 			text = text ?? "";
 			if (focused && e.type == EventType.KeyDown) {
 				if (e.keyCode == KeyCode.Backspace) { if (text.Length > 0) text = text.Substring(0, text.Length - 1); }

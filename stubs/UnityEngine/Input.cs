@@ -9,12 +9,11 @@ using System.Linq;
 namespace UnityEngine {
 
 	public enum KeyCode {
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
+		None = 0, Backspace = 8, Return = 13, Pause = 19, Escape = 27,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Home = 278,
-		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt
+		LeftShift = 304, RightControl, LeftControl, RightAlt, LeftAlt
 	}
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began = 0, Moved = 1, Ended = 3, Canceled = 4 }
 	public struct Touch {
 		public int fingerId;
 		public Vector2 position;

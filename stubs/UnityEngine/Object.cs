@@ -10,6 +10,7 @@ namespace UnityEngine {
 	public class Object {
 		public string name = "";
 		internal bool destroyed;
+		internal Object() { }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 		public static bool operator ==(Object a, Object b) {
@@ -43,7 +44,6 @@ namespace UnityEngine {
 		public int layer;
 		public Transform transform;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) {
 			this.name = name;
 			transform = new Transform();
@@ -63,7 +63,7 @@ namespace UnityEngine {
 		}
 
 		public T GetComponent<T>() where T : class { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(Type type) {
+		internal Component GetComponent(Type type) {
 			foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
 			return null;
 		}
@@ -88,7 +88,7 @@ namespace UnityEngine {
 		}
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
+		internal Collider collider { get { return GetComponent<Collider>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
@@ -96,11 +96,12 @@ namespace UnityEngine {
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-		public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
+		internal NetworkView networkView { get { return GetComponent<NetworkView>(); } }
 	}
 
 	public class Component : Object {
 		internal GameObject go;
+		internal Component() { }
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
@@ -112,7 +113,6 @@ namespace UnityEngine {
 		public Animation animation { get { return go.animation; } }
 		public AudioSource audio { get { return go.audio; } }
 		public Camera camera { get { return go.camera; } }
-		public Light light { get { return go.light; } }
 		public Renderer renderer { get { return go.renderer; } }
 		public ParticleSystem particleSystem { get { return go.particleSystem; } }
 		public NetworkView networkView { get { return go.networkView; } }
@@ -120,6 +120,7 @@ namespace UnityEngine {
 
 	public class Behaviour : Component {
 		internal bool _enabled = true;
+		internal Behaviour() { }
 		public bool enabled {
 			get { return _enabled; }
 			set {
@@ -136,16 +137,16 @@ namespace UnityEngine {
 		public void Invoke(string method, float time) { Engine.AddInvoke(this, method, time, -1); }
 		public void InvokeRepeating(string method, float time, float repeatRate) { Engine.AddInvoke(this, method, time, repeatRate); }
 		public void CancelInvoke(string method) { Engine.CancelInvoke(this, method); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 	}
 
 	public class Transform : Component {
 		internal Transform _parent;
 		internal readonly List<Transform> children = new List<Transform>();
-		public Vector3 localPosition = Vector3.zero;
+		internal Vector3 localPosition = Vector3.zero;
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
+		internal Transform() { }
 
 		public Transform parent {
 			get { return _parent; }
@@ -207,7 +208,7 @@ namespace UnityEngine {
 	public class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Method)]
 	public class ContextMenu : Attribute {
-		public string menuItem;
+		internal string menuItem;
 		public ContextMenu(string itemName) { menuItem = itemName; }
 	}
 	[AttributeUsage(AttributeTargets.Method)]

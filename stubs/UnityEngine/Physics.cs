@@ -7,11 +7,11 @@ using System.Linq;
 
 namespace UnityEngine {
 
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+	public enum RigidbodyInterpolation { Interpolate = 1 }
 
 	public class Rigidbody : Component {
 		public float mass = 1, drag, angularDrag = 0.05f;
-		public bool useGravity = true, isKinematic;
+		internal bool useGravity = true, isKinematic;
 		public Vector3 velocity, angularVelocity;
 		public RigidbodyInterpolation interpolation;
 		internal Vector3 force, torque;
@@ -52,9 +52,9 @@ namespace UnityEngine {
 	}
 
 	public class Collider : Component {
-		public bool isTrigger;
-		public bool enabled = true;
-		public Vector3 center, size = Vector3.one;
+		internal bool isTrigger;
+		internal bool enabled = true;
+		internal Vector3 center, size = Vector3.one;
 		public Bounds bounds {
 			get {
 				Vector3 s = transform.localScale;
@@ -63,18 +63,19 @@ namespace UnityEngine {
 			}
 		}
 	}
-	public class BoxCollider : Collider { }
+	internal class BoxCollider : Collider { }
 	public class MeshCollider : Collider {
 		public Mesh sharedMesh;
 	}
 
 	public struct ContactPoint {
-		public Vector3 point, normal;
+		public Vector3 normal;
 	}
 	public class Collision {
 		public GameObject gameObject;
 		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts = new ContactPoint[0];
+		internal Collision() { }
 	}
 
 	public static class Physics {
