@@ -45,6 +45,7 @@ namespace Host {
 			ServerUrl = serverUrl.EndsWith("/") ? serverUrl : serverUrl + "/";
 			Engine.Reset();
 			Engine.DataPath = dataFolder;
+			MasterServer.url = ServerUrl + "masterserver/";
 			Engine.GameAssembly = typeof(GameController).Assembly;
 			PlayerPrefs.Reload();
 			Scenes.Register(this);

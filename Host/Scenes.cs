@@ -76,6 +76,7 @@ namespace Host {
 			prefabs["MainMenu"] = menu;
 
 			prefabs["Boat"] = BoatPrefab();
+			Engine.NetworkPrefabs["Boat"] = prefabs["Boat"];
 			for (int i = 0; i < Tracks; i++) prefabs["Strecke" + i] = TrackPrefab(i);
 		}
 
