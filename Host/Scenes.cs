@@ -168,11 +168,14 @@ namespace Host {
 				Children(g, "radarCamera", "radarNavigation", "radar", "textSpeed", "textSpeedKmh", "textTime", "textInfo", "textHighscore",
 					"textRankingName", "textRankingTime", "boxSpeed", "boxTime", "boxInfo", "boxRanking", "boxRadar", "muenze");
 				g.radarCamera.AddComponent<Camera>();
+				Add<AudioSource>(gui);	// the start lights' beep
+				Add<AudioSource>(g.muenze.gameObject);
 				g.rotatorPrefab = Prefab("Rotator");
 				g.radarBoat = new GameObject[Boats];
 				g.dotRanking = new GUITexture[Boats];
 				for (int i = 0; i < Boats; i++) {
 					g.radarBoat[i] = Obj("RadarBoat" + i, null, g.radar);
+					Add<MeshRenderer>(g.radarBoat[i]);
 					g.dotRanking[i] = Add<GUITexture>(Obj("DotRanking" + i, null, gui));
 				}
 			});
