@@ -56,8 +56,6 @@ namespace Host {
 		static void Radar(GameGUI g) {
 			Add<ModelNavigation>(Shape(g.radarNavigation));
 			foreach (GameObject boat in g.radarBoat) Add<ModelRadar>(Shape(boat));
-			// GameGUI.Tagesbonus, through which the treasure box pays, plays the coin's sound.
-			if (g.muenze.GetComponent<AudioSource>() == null) Add<AudioSource>(g.muenze.gameObject);
 		}
 
 		// A harbour west of the course: canal pieces, a wall with entrances, a tunnel's collider.
