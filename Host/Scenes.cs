@@ -126,6 +126,9 @@ namespace Host {
 				s.startrotation = 90;
 				s.configuration = new float[7];
 			});
+			// Track 0 holds the tutorial, a child that destroys itself when the track is used for free training.
+			// Its lesson texts (tutorialText[0..20], as Tutorial.GrafikText indexes them) are shown, not parsed.
+			if (nr == 0) Add<Tutorial>(Obj("Tutorial", null, track), t => Sized(t, "tutorialText", 21));
 			return track;
 		}
 
