@@ -77,10 +77,12 @@ namespace Host {
 				m.cameraPrefab = cam; m.cameraFramePrefab = frame;
 			});
 			prefabs["MainMenu"] = menu;
+			prefabs["Rotator"] = Prefab("Rotator");
 
 			prefabs["Boat"] = BoatPrefab();
 			Engine.NetworkPrefabs["Boat"] = prefabs["Boat"];
-			for (int i = 0; i < Tracks; i++) prefabs["Strecke" + i] = TrackPrefab(i);
+			TextAsset autopilot = Text("autopilot.txt"), reglement = Text("reglement.txt");
+			for (int i = 0; i < Tracks; i++) prefabs["Strecke" + i] = TrackPrefab(i, autopilot, reglement);
 		}
 
 		static GameObject BoatPrefab() {
@@ -104,7 +106,7 @@ namespace Host {
 			return master;
 		}
 
-		static GameObject TrackPrefab(int nr) {
+		static GameObject TrackPrefab(int nr, TextAsset autopilot, TextAsset reglement) {
 			GameObject track = Prefab("Strecke" + nr, "Strecke");
 			// One course (001_part/data) serves every track: an oval around the origin, run anticlockwise,
 			// the start line across the south straight at x = 0. The tracks differ in name, laps, level, difficulty.
@@ -114,8 +116,8 @@ namespace Host {
 			while (release <= steps.levelMax && !Enumerable.Range(0, steps.sublevelMax).Any(sub => steps.LevelStepStrecke(release, sub) == nr)) release++;
 			if (release > steps.levelMax) release = 1;
 			Add<StreckenController>(track, s => {
-				s.autopilot = Text("autopilot.txt");
-				s.reglement = Text("reglement.txt");
+				s.autopilot = autopilot;
+				s.reglement = reglement;
 				s.streckenname = "Track " + nr;
 				s.beschreibung = "Oval course " + nr;
 				s.runden = nr == 0 ? 4 : 3;
@@ -180,7 +182,7 @@ namespace Host {
 					"textRankingName", "textRankingTime", "boxSpeed", "boxTime", "boxInfo", "boxRanking", "boxRadar", "muenze");
 				g.radarCamera.AddComponent<Camera>();
 				g.muenze.gameObject.AddComponent<AudioSource>();
-				g.rotatorPrefab = Prefab("Rotator");
+				g.rotatorPrefab = P("Rotator");
 				g.radarBoat = new GameObject[Boats];
 				g.dotRanking = new GUITexture[Boats];
 				for (int i = 0; i < Boats; i++) {
@@ -194,7 +196,7 @@ namespace Host {
 			if (intro) {
 				GameObject black = Obj("Black", null);
 				Add<MeshRenderer>(black);
-				Add<IntroController>(Obj("IntroController", "IntroController"), c => { c.black = black; c.textInfo = new TextAsset { name = "textInfo", text = "textInfo" }; });
+				Add<IntroController>(Obj("IntroController", "IntroController"), c => c.black = black);
 				GameObject logo = Obj("LogoAnimation", "LogoAnimation");
 				Add<LogoAnimation>(logo, l => {
 					Children(l, "background", "alreRex", "water1", "water2", "water3", "entertainment");
