@@ -15,7 +15,7 @@ namespace Game.Tests {
 
 		// Waits for the start lights, then drives for the seconds given.
 		public void Drive(float seconds) {
-			GameController gc = Engine.Objects.Select(g => g.GetComponent<GameController>()).First(c => c != null);
+			GameController gc = ServedGame.Controller();
 			while (gc.rennenStatus < 2) game.Command("run 0.1", TextWriter.Null);
 			StreckenController track = Track();
 			game.Command("hold LeftControl", TextWriter.Null);

@@ -5,16 +5,8 @@ using Xunit;
 
 namespace Game.Tests {
 	// Jobs 2, 5, 6: boats driven by their own BoatController and Autopilot on the course, a race from the menu.
-	public class RaceTests : System.IDisposable {
-		readonly GameServer.Server server = GameServer.Server.Start();
-		readonly Host.Game game;
-
-		public RaceTests() { game = Fresh.Game(server); }
-		public void Dispose() { server.Dispose(); }
-
-		void Do(params string[] commands) { foreach (string c in commands) game.Command(c, TextWriter.Null); }
+	public class RaceTests : ServedGame {
 		static Transform[] Boats() { return Engine.Objects.Where(g => g.name == "Boat" && g.transform.parent != null).Select(g => g.transform).ToArray(); }
-		static GameController Controller() { return Engine.Objects.Select(g => g.GetComponent<GameController>()).First(c => c != null); }
 
 		[Fact]
 		public void IntroBoatsFloatAtTheWaterLevelAndFollowTheCourse() {

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -60,5 +61,17 @@ namespace Game.Tests {
 		public static Host.Game Game(GameServer.Server server = null, string dir = null) {
 			return new Host.Game(dir ?? Engine(), server == null ? "http://127.0.0.1:9/" : server.Url);
 		}
+	}
+
+	// A test's game served by its own stand-in server, which the test closes.
+	public abstract class ServedGame : System.IDisposable {
+		protected readonly GameServer.Server server = GameServer.Server.Start();
+		protected readonly Host.Game game;
+
+		protected ServedGame() { game = Fresh.Game(server); }
+		public void Dispose() { server.Dispose(); }
+
+		protected void Do(params string[] commands) { foreach (string c in commands) game.Command(c, TextWriter.Null); }
+		internal static GameController Controller() { return Engine.Objects.Select(g => g.GetComponent<GameController>()).First(c => c != null); }
 	}
 }

@@ -9,18 +9,12 @@ using Xunit;
 
 namespace Game.Tests {
 	// The shop through the host's menu: billing and server answer unpaid; only what a test pays is credited.
-	public class ShopTests : IDisposable {
-		readonly GameServer.Server server = GameServer.Server.Start();
-		readonly Host.Game game;
-
+	public class ShopTests : ServedGame {
 		public ShopTests() {
-			game = new Host.Game(Fresh.Engine(), server.Url);
 			game.Start();
 			// Intro, then the tutorial choice (first start), Home, the shop icon: the carousel on product 0.
 			Screen("run 26", "button Home", "run 1", "button iconWagen", "run 1");
 		}
-
-		public void Dispose() { server.Dispose(); }
 
 		string Screen(params string[] commands) {
 			StringWriter w = new StringWriter();

@@ -6,16 +6,8 @@ using Xunit;
 
 namespace Game.Tests {
 	// Jobs 7 and 8: the training modes on track 1 and the tutorial on track 0, from the first start's training choice.
-	public class TrainingTests : System.IDisposable {
-		readonly GameServer.Server server = GameServer.Server.Start();
-		readonly Host.Game game;
-
-		public TrainingTests() { game = Fresh.Game(server); }
-		public void Dispose() { server.Dispose(); }
-
-		void Do(params string[] commands) { foreach (string c in commands) game.Command(c, TextWriter.Null); }
+	public class TrainingTests : ServedGame {
 		static bool Drawn(string kind, string text) { return GUI.Screen.Any(d => d.kind == kind && d.text == text); }
-		static GameController Controller() { return Engine.Objects.Select(g => g.GetComponent<GameController>()).First(c => c != null); }
 		static BoatController[] Boats() { return Engine.Objects.Select(g => g.GetComponent<BoatController>()).Where(b => b != null).ToArray(); }
 		// The lesson text that the tutorial shows (its tutorialText placeholders are named after their index), or -1.
 		static int Lesson() {
