@@ -38,7 +38,8 @@ namespace Host {
 
 		// A 4000 m square, 512 m high terrain (EditTerrain's units: the water line at 100 m, a metre is
 		// 1/512), its origin 100 m under the water and its surface flat at Land; its trees stand on it
-		// in a ring round the course. The editor action sits on it.
+		// in a ring round the course, every other one 3 m higher, over the editor action's test height
+		// (2 m above the water). The editor action sits on it.
 		static void TerrainWithTrees(GameObject g) {
 			g.transform.position = new Vector3(-2000, -100, -2000);
 			TerrainData data = g.GetComponent<Terrain>().terrainData;
@@ -47,7 +48,7 @@ namespace Host {
 			for (int i = 0; i < trees.Length; i++) {
 				double a = i * Math.PI / 12;
 				trees[i] = new TreeInstance { prototypeIndex = i % 4,
-					position = new Vector3((float)(2000 + 320 * Math.Cos(a)) / 4000, data.flatHeight / 512, (float)(2000 + 320 * Math.Sin(a)) / 4000) };
+					position = new Vector3((float)(2000 + 320 * Math.Cos(a)) / 4000, (data.flatHeight + i % 2 * 3) / 512, (float)(2000 + 320 * Math.Sin(a)) / 4000) };
 			}
 			data.treeInstances = trees;
 			Add<EditTerrain>(g);

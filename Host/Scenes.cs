@@ -78,6 +78,7 @@ namespace Host {
 			});
 			prefabs["MainMenu"] = menu;
 			prefabs["Rotator"] = Prefab("Rotator");
+			Add<CameraRotator>(prefabs["Rotator"]);
 
 			prefabs["Boat"] = BoatPrefab();
 			Engine.NetworkPrefabs["Boat"] = prefabs["Boat"];
@@ -129,6 +130,10 @@ namespace Host {
 				s.animation = "Strecke" + nr;
 				s.startposition = new[] { new Vector2(-10, -76), new Vector2(-18, -84), new Vector2(-26, -76), new Vector2(-34, -84),
 					new Vector2(-42, -76), new Vector2(-50, -84), new Vector2(-58, -76) };
+				// Track 0, the tutorial's, starts the player and the coach only.
+				if (nr == 0) s.startposition = s.startposition.Take(2).ToArray();
+				// The menu's info (intro mode on the last track) loads the scene with the intro's logo and running text.
+				if (nr == Tracks - 1) s.scene = new[] { "Intro" };
 				s.startrotation = 90;
 				s.configuration = new float[7];
 			});
@@ -147,7 +152,7 @@ namespace Host {
 			Add<AudioSource>(camera);
 			GameObject playerCamera = Obj("CameraPlayer", null, camera);
 			Add<Camera>(playerCamera);
-			Add<CameraController>(camera, c => { c.cameraPlayer = playerCamera; c.distanceCockpit = 1; c.heightCockpit = 1.5f; c.toleranceCockpit = 0.3f; c.angle = 10; c.switchtime = 2; });
+			Add<CameraController>(camera, c => { c.cameraPlayer = playerCamera; c.distanceCockpit = 1; c.heightCockpit = 1.5f; c.toleranceCockpit = 0.3f; c.angle = 10; c.switchtime = 1; });
 
 			GameObject water = Obj("WaterSurface", "WaterSurface", null, new Vector3(0, -1, 0));
 			Box(water, new Vector3(4000, 2, 4000), true);
@@ -187,11 +192,17 @@ namespace Host {
 				g.dotRanking = new GUITexture[Boats];
 				for (int i = 0; i < Boats; i++) {
 					g.radarBoat[i] = Obj("RadarBoat" + i, null, g.radar);
-					g.radarBoat[i].AddComponent<MeshRenderer>();
 					g.dotRanking[i] = Add<GUITexture>(Obj("DotRanking" + i, null, gui));
 				}
 			});
 			Scenery.Build(terrain, gui);
+			// The GUI and its read-outs start hidden: the game shows them (TerrainBooteAbschluss, the Gui*Active methods).
+			GameGUI readouts = gui.GetComponent<GameGUI>();
+			foreach (Component c in new Component[] { readouts.boxSpeed, readouts.textSpeed, readouts.textSpeedKmh, readouts.boxTime, readouts.textTime,
+				readouts.textHighscore, readouts.boxRanking, readouts.textRankingName, readouts.textRankingTime, readouts.boxRadar, readouts.textInfo,
+				readouts.boxInfo, readouts.muenze }.Concat(readouts.dotRanking)) c.gameObject.SetActive(false);
+			foreach (GameObject g in new[] { readouts.radarNavigation, readouts.radarCamera }.Concat(readouts.radarBoat)) g.SetActive(false);
+			gui.SetActive(false);
 
 			if (intro) {
 				GameObject black = Obj("Black", null);

@@ -84,6 +84,8 @@ namespace Game.Tests {
 				Assert.True(Logged("Network Game Start Ready") && Said("Network Game Start Ready"));
 				Assert.Equal(7, UnityEngine.Engine.Objects.Count(g => g.GetComponent<BoatController>() != null));
 				Assert.Equal(7, Other("objects").Split('\n').Count(l => l.StartsWith("Boat [")));
+				Other("run 3");
+				Assert.DoesNotContain(log.Concat(lines), l => l.Contains("Exception: "));
 			} finally {
 				if (other != null) { other.StandardInput.WriteLine("quit"); if (!other.WaitForExit(5000)) other.Kill(); }
 				UnityEngine.Engine.LogHandler = console;

@@ -20,6 +20,7 @@ namespace Game.Tests {
 				Assert.InRange(after[i].position.y, 0f, 1.2f);
 				Assert.True(after[i].position.x - before[i].x > 20, "boat " + i + " moved along the south straight");
 			}
+			NoException();
 		}
 
 		[Fact]
@@ -46,9 +47,15 @@ namespace Game.Tests {
 		[Fact]
 		public void LeagueRaceAtLevelOneDrivenByThePlayerPaysThePrizeAndSavesTheHighscores() {
 			game.Start();
-			Do("run 28", "button Home", "run 1", "button Race", "run 1", "button Select", "run 1", "button Select", "run 12");
+			Do("run 28", "button Home", "run 1", "button Race", "run 1", "button Select", "run 1", "button Select", "run 5");
+			// The read-outs show from the start lights on; the camera has reached the cockpit a few seconds later.
+			Assert.DoesNotContain(Engine.Objects, g => g.name == "textSpeed");
 			GameController gc = Controller();
 			Driver d = new Driver(game);
+			d.Drive(5);
+			Assert.Contains(Engine.Objects, g => g.name == "textSpeed");
+			Assert.InRange(Vector3.Distance(GameObject.FindWithTag("MainCamera").transform.position, GameObject.FindWithTag("Player").transform.position), 0, 3);
+			NoException();
 			for (int k = 0; k < 30 && gc.boatStatus[0] != 3; k++) d.Drive(10);
 			Assert.Equal(3, gc.boatStatus[0]);
 			Variables v = Engine.Objects.Select(g => g.GetComponent<Variables>()).First(x => x != null);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -68,8 +69,12 @@ namespace Game.Tests {
 		protected readonly GameServer.Server server = GameServer.Server.Start();
 		protected readonly Host.Game game;
 
-		protected ServedGame() { game = Fresh.Game(server); }
-		public void Dispose() { server.Dispose(); }
+		// What the game logs, an exception trace among it.
+		protected readonly List<string> log = new List<string>();
+
+		protected ServedGame() { game = Fresh.Game(server); Engine.LogHandler = log.Add; }
+		public void Dispose() { Engine.LogHandler = System.Console.WriteLine; server.Dispose(); }
+		protected void NoException() { Assert.DoesNotContain(log, l => l.Contains("Exception: ")); }
 
 		protected void Do(params string[] commands) { foreach (string c in commands) game.Command(c, TextWriter.Null); }
 		internal static GameController Controller() { return Engine.Objects.Select(g => g.GetComponent<GameController>()).First(c => c != null); }

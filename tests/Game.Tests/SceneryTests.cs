@@ -49,10 +49,10 @@ namespace Game.Tests {
 			Engine.LogHandler = log.Add;
 			try { game.Command("context Terrain \"Test Context\"", TextWriter.Null); }
 			finally { Engine.LogHandler = System.Console.WriteLine; }
-			// The terrain's 24 trees stand on its flat land 1 m above the water: under the water line + 2 m.
+			// Of the terrain's 24 trees the even ones stand 1 m above the water, under the water line + 2 m; the odd ones 4 m above it.
 			TreeInstance[] trees = GameObject.FindWithTag("Terrain").GetComponent<Terrain>().terrainData.treeInstances;
-			Assert.Equal(Enumerable.Range(0, 24).Select(i => i % 4 + 4), trees.Select(t => t.prototypeIndex));
-			Assert.Equal(new[] { "Anzahl Bäume: 24", "Anzahl Bäume unter Testhöhe: 24" }, log);
+			Assert.Equal(Enumerable.Range(0, 24).Select(i => i % 4 + (i % 2 == 0 ? 4 : 0)), trees.Select(t => t.prototypeIndex));
+			Assert.Equal(new[] { "Anzahl Bäume: 24", "Anzahl Bäume unter Testhöhe: 12" }, log);
 		}
 	}
 }

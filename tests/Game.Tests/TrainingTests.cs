@@ -57,6 +57,7 @@ namespace Game.Tests {
 				Assert.True(Drawn("Label", "Practice"));
 				Assert.True(Drawn("Label", "Track 0"));
 			}
+			NoException();
 		}
 
 		[Fact]
@@ -80,6 +81,8 @@ namespace Game.Tests {
 			// Full throttle straight on leaves the course at the first bend: disqualified, restart, lesson 3 again.
 			GameController gc = Controller();
 			Assert.Equal(0, gc.boatPlayer);
+			// The tutorial races the player and the coach only.
+			Assert.Equal(2, gc.rennenRanking.Length);
 			Do("hold LeftControl");
 			for (int k = 0; k < 60 && gc.rennenStatus != 5; k++) Do("run 1");
 			Do("release LeftControl", "run 4");
@@ -113,6 +116,7 @@ namespace Game.Tests {
 			foreach (string bar in new[] { "Track 0", "Prize Money", "Level Step" }) Assert.True(Drawn("Label", bar), bar);
 			Do("button Back", "run 1");
 			Assert.True(Drawn("Label", "Practice"));
+			NoException();
 		}
 	}
 }
