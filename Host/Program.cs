@@ -15,18 +15,23 @@ namespace Host {
 		public static int Main(string[] args) {
 			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.InvariantCulture;
 			Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-			string data = "data", server = null;
+			string data = "data", server = null, build = "";
+			var ads = new System.Collections.Generic.List<string>();
 			for (int i = 0; i + 1 < args.Length; i++) {
 				if (args[i] == "--data") data = args[++i];
 				else if (args[i] == "--server") server = args[++i];
+				else if (args[i] == "--build") build = args[++i];
+				else if (args[i] == "--ad") ads.Add(args[++i]);
 			}
 			GameServer.Server own = null;
 			if (server == null) {
-				own = GameServer.Server.Start();
+				own = GameServer.Server.Start(data);
 				server = own.Url;
+				// As the server's operator would: an ad by its click URL, in the banner size.
+				foreach (string ad in ads) own.AddAd(ad, 468, 60);
 				Console.WriteLine("Server: " + server);
 			}
-			Game game = new Game(data, server);
+			Game game = new Game(data, server, build);
 			game.Start();
 			string line;
 			while (!Application.quit && (line = Console.ReadLine()) != null) {
@@ -40,9 +45,12 @@ namespace Host {
 	/// <summary>One running game: the engine set up with this host's scenes, and the commands.</summary>
 	public class Game {
 		public readonly string ServerUrl;
+		/// <summary>The build's Variables flags, as its inspector sets them: "paypal" (the order-form shop, no in-app billing), "admin", "demo".</summary>
+		public readonly string[] Flags;
 
-		public Game(string dataFolder, string serverUrl) {
+		public Game(string dataFolder, string serverUrl, string build = "") {
 			ServerUrl = serverUrl.EndsWith("/") ? serverUrl : serverUrl + "/";
+			Flags = build.Split(',');
 			Engine.Reset();
 			Engine.DataPath = dataFolder;
 			MasterServer.url = ServerUrl + "masterserver/";
@@ -80,6 +88,12 @@ namespace Host {
 			case "release": Input.Release(w[1]); break;
 			case "axis": Input.SetAxis(w[1], float.Parse(w[2], CultureInfo.InvariantCulture)); break;
 			case "joystick": Input.PlugJoystick(w[1]); break;
+			case "finger":
+				// finger down|move ID X Y (X, Y from the top left, as click takes them), finger lift ID: one frame.
+				if (w[1] == "lift") Input.Lift(int.Parse(w[2]));
+				else Input.Finger(int.Parse(w[2]), new Vector2(float.Parse(w[3], CultureInfo.InvariantCulture), Screen.height - float.Parse(w[4], CultureInfo.InvariantCulture)));
+				Engine.Step();
+				break;
 			case "type":
 				foreach (char c in line.Substring(line.IndexOf("type", StringComparison.Ordinal) + 4).TrimStart())
 					GUI.Key(KeyCode.None, c);

@@ -49,7 +49,8 @@ namespace Host {
 			Add<OpenIABEventManager>(events);
 
 			GameObject variables = Prefab("Variables", "Variables");
-			Add<Variables>(variables, v => { v.openIABEventManager = events; v.gameVersion = 1.1f; v.gameOpenIAB = true; v.store = "googlePlay"; });
+			Add<Variables>(variables, v => { v.openIABEventManager = events; v.gameVersion = 1.1f; v.store = "googlePlay";
+				v.gameOpenIAB = !game.Flags.Contains("paypal"); v.gameAdmin = game.Flags.Contains("admin"); v.gameDemo = game.Flags.Contains("demo"); });
 			// One SKU per product that the shop's carousel sells (MainMenu.ShopOrder 0..5), in that order.
 			Add<OpenIABShop>(variables, s => s.sku = new[] { "driving_license", "freebie_1", "freebies_3", "coins_5000", "coins_10000", "pro_pack" });
 			prefabs["Variables"] = variables;

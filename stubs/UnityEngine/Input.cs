@@ -13,7 +13,7 @@ namespace UnityEngine {
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		LeftShift = 304, RightControl, LeftControl, RightAlt, LeftAlt
 	}
-	public enum TouchPhase { Began = 0, Moved = 1, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 	public struct Touch {
 		public int fingerId;
 		public Vector2 position;
@@ -30,7 +30,12 @@ namespace UnityEngine {
 		public static Vector3 acceleration;
 
 		internal static void Reset() { held.Clear(); pressed.Clear(); axes.Clear(); joysticks.Clear(); mouseDown = false; touches = new Touch[0]; acceleration = Vector3.zero; }
-		internal static void EndFrame() { foreach (string k in pressed) held.Remove(k); pressed.Clear(); mouseDown = false; }
+		internal static void EndFrame() {
+			foreach (string k in pressed) held.Remove(k);
+			pressed.Clear(); mouseDown = false;
+			// A reported touch is held still from the next frame on; an ended one is gone.
+			touches = touches.Where(t => t.phase != TouchPhase.Ended).Select(t => { t.phase = TouchPhase.Stationary; return t; }).ToArray();
+		}
 
 		/// <summary>Host: holds a key (a KeyCode name, a key name such as "p", or "joystick button N") for one frame or until released.</summary>
 		public static void Press(string key, bool once) { held.Add(key); if (once) pressed.Add(key); }
@@ -45,6 +50,17 @@ namespace UnityEngine {
 			}
 		}
 		public static void PlugJoystick(string name) { joysticks.Add(name); }
+		/// <summary>Host: puts a finger down (Began) or moves it (Moved) to a point measured from the screen's bottom left.</summary>
+		public static void Finger(int id, Vector2 position) {
+			int i = Array.FindIndex(touches, t => t.fingerId == id);
+			if (i < 0) touches = touches.Append(new Touch { fingerId = id, position = position, phase = TouchPhase.Began }).ToArray();
+			else { touches[i].position = position; if (touches[i].phase != TouchPhase.Began) touches[i].phase = TouchPhase.Moved; }
+		}
+		/// <summary>Host: lifts a finger; it is reported Ended for one frame.</summary>
+		public static void Lift(int id) {
+			int i = Array.FindIndex(touches, t => t.fingerId == id);
+			if (i >= 0) touches[i].phase = TouchPhase.Ended;
+		}
 
 		static string KeyName(KeyCode k) {
 			if (k >= KeyCode.A && k <= KeyCode.Z) return k.ToString().ToLowerInvariant();

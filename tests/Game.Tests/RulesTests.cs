@@ -66,7 +66,7 @@ namespace Game.Tests {
 	// A test's game served by its own stand-in server, which the test closes.
 	public abstract class ServedGame : System.IDisposable {
 		protected readonly GameServer.Server server = GameServer.Server.Start();
-		protected readonly Host.Game game;
+		protected Host.Game game;
 
 		protected ServedGame() { game = Fresh.Game(server); }
 		public void Dispose() { server.Dispose(); }

@@ -10,9 +10,11 @@ using Xunit;
 namespace Game.Tests {
 	// The shop through the host's menu: billing and server answer unpaid; only what a test pays is credited.
 	public class ShopTests : ServedGame {
-		public ShopTests() {
+		public ShopTests() { ToShop(); }
+
+		// Intro, then the tutorial choice (first start), Home, the shop icon: the carousel on product 0.
+		void ToShop() {
 			game.Start();
-			// Intro, then the tutorial choice (first start), Home, the shop icon: the carousel on product 0.
 			Screen("run 26", "button Home", "run 1", "button iconWagen", "run 1");
 		}
 
@@ -63,6 +65,16 @@ namespace Game.Tests {
 			Assert.DoesNotContain("Button [882,560,186,46] Confirm", idScreen);	// a short id is refused
 			idScreen = Until("There is no processed payment", "type " + order.Substring(7), "button Confirm", "run 0.1");
 			Assert.Contains("There is no processed payment available for this order ID!", idScreen);
+			Credited(0, 0, 0);
+		}
+
+		[Fact]
+		public void OrderFormBuildsPurchaseGetsAnOrderIdAndStaysUnpaid() {
+			game = new Host.Game(Fresh.Engine(), server.Url, "paypal");
+			ToShop();
+			Assert.Contains("1000 0001", Until("1000 0001", "button Buy", "run 0.1"));
+			Screen("button Pay", "run 0.5");
+			Assert.Contains("has not been finished", Until("has not been finished", "button Confirm", "run 0.1"));
 			Credited(0, 0, 0);
 		}
 

@@ -40,5 +40,16 @@ namespace Game.Tests {
 			Assert.Null(Find<IntroController>());
 			Assert.NotNull(Find<MainMenu>());
 		}
+
+		[Fact]
+		public void ATapEndsTheIntro() {
+			game.Start();
+			Engine.Run(5);
+			game.Command("finger down 0 640 360", TextWriter.Null);
+			game.Command("finger lift 0", TextWriter.Null);
+			Engine.Run(0.1f);
+			Assert.Null(Find<IntroController>());
+			Assert.NotNull(Find<MainMenu>());
+		}
 	}
 }
