@@ -67,7 +67,7 @@ namespace Game.Tests {
 	// A test's game served by its own stand-in server, which the test closes.
 	public abstract class ServedGame : System.IDisposable {
 		protected readonly GameServer.Server server = GameServer.Server.Start();
-		protected readonly Host.Game game;
+		protected Host.Game game;
 
 		// What the game logs, an exception trace among it.
 		protected readonly List<string> log = new List<string>();
