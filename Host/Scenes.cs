@@ -197,13 +197,9 @@ namespace Host {
 				}
 			});
 			Scenery.Build(terrain, gui);
-			// The GUI and its read-outs start hidden: the game shows them (TerrainBooteAbschluss, the Gui*Active methods).
-			GameGUI readouts = gui.GetComponent<GameGUI>();
-			foreach (Component c in new Component[] { readouts.boxSpeed, readouts.textSpeed, readouts.textSpeedKmh, readouts.boxTime, readouts.textTime,
-				readouts.textHighscore, readouts.boxRanking, readouts.textRankingName, readouts.textRankingTime, readouts.boxRadar, readouts.textInfo,
-				readouts.boxInfo, readouts.muenze }.Concat(readouts.dotRanking)) c.gameObject.SetActive(false);
-			foreach (GameObject g in new[] { readouts.radarNavigation, readouts.radarCamera }.Concat(readouts.radarBoat)) g.SetActive(false);
-			gui.SetActive(false);
+			// The GUI and its read-outs (all under it but the radar boats' holder) start hidden: the game shows them
+			// (TerrainBooteAbschluss, the Gui*Active methods).
+			foreach (GameObject g in gui.transform.Hierarchy()) if (g != gui.GetComponent<GameGUI>().radar) g.SetActive(false);
 
 			if (intro) {
 				GameObject black = Obj("Black", null);
