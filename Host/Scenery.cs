@@ -243,8 +243,8 @@ namespace Host {
 				b.maxDistance = 200; b.soundPeriodeMin = 3; b.soundPeriodeMax = 8; b.soundDoubleMin = 0.2f; b.soundDoubleMax = 0.5f;
 				b.soundPitchMin = 0.8f; b.soundPitchMax = 1.2f; b.soundDoubleRandom = 0.5f;
 			});
-			Add<FlashController>(At("Lightning", 400, 0, 400), f => {
-				f.size = 0.5f; f.pos1 = new Vector3(400, 120, 400); f.pos2 = new Vector3(400, 0, 400); f.timePauseMax = 6;
+			Add<FlashController>(At("Lightning", 400, 0, 300), f => {
+				f.size = 0.5f; f.pos1 = new Vector3(400, 120, 300); f.pos2 = new Vector3(400, 0, 300); f.timePauseMax = 6;
 			});
 			Add<LandingSpotSynchronizer>(At("LandingSpot", 0, 0, 0));
 			GameObject sign = At("LevelSign", 10, Land, -140);

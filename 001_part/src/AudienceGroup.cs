@@ -28,6 +28,8 @@ public class AudienceGroup: MonoBehaviour {
 	private Vector3[] billboardScale;
 	
 	void Start () {
+		// In the editor the spectators are only placed when runEditor is set.
+		if (!Application.isPlaying && !runEditor) return;
 		// The billboard arrays are sized for the worst case, in which every spectator becomes a
 		// billboard.
 		if (billboardQuota > 0) {

@@ -45,8 +45,8 @@ public class BillboardCows : MonoBehaviour {
 			if (terrain) 
 				position = new Vector3(position.x, terrain.SampleHeight(transform.position + transform.rotation * position) + terrain.transform.position.y, position.z);
 			
-			// Rotation samples the terrain directly, so a terrain must be set or this throws.
-			Billboard(i, position, Rotation(position), width, height, Random.Range(0,4));
+			// Rotation samples the terrain, so without one the quad stays upright.
+			Billboard(i, position, terrain ? Rotation(position) : Quaternion.identity, width, height, Random.Range(0,4));
 		}
 		
 		mesh.vertices = vertices;

@@ -107,8 +107,12 @@ public class Bonus
 		PlayerPrefs.DeleteKey("DayRowYear");
 		PlayerPrefs.DeleteKey("DayRowDay");
 		PlayerPrefs.DeleteKey("DayRow");
-		PlayerPrefs.SetInt("Bonus", (1 << 16) - 1);
-		// The hash is taken from the fields in memory, not from the values just written.
+		year = 0;
+		day = 0;
+		row = 0;
+		bonus = (1 << 16) - 1;
+		PlayerPrefs.SetInt("Bonus", bonus);
+		// The fields now hold the values just written, so the hash matches them on the next load.
 		PlayerPrefs.SetString("HashBonus", HashBonus());
 	}
 

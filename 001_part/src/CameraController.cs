@@ -211,11 +211,11 @@ public class CameraController : MonoBehaviour {
 				
 				    if(mode == 1)
 				    {
-					    // The blend step decays by 66% per second, so the intro slows down; mode 2
-					    // is reached once the counter hits 1.
+					    // The blend step decays by 66% per switchtime, so the intro slows down; the
+					    // steps add up to 1/0.66, and mode 2 is reached once the counter hits 1.
 					    float lerp = Mathf.SmoothStep(0f, 1f, lerpCounter);
 					    lerpCounter += lerpStep * Time.deltaTime;
-					    lerpStep -= lerpStep  * Time.deltaTime * 0.66f;
+					    lerpStep -= lerpStep  * Time.deltaTime * 0.66f / switchtime;
 					    transform.position = Vector3.Lerp(lerpPositionStart, position, lerp);
 					    transform.rotation = Quaternion.Lerp(lerpRotationStart, rotation, lerp);
 					    if(lerpCounter >= 1f || lerpStep < 0f) mode = 2;

@@ -80,8 +80,8 @@ public class FlashController : MonoBehaviour {
 					pos_x[i] += Random.Range(-m02, m02) - Mathf.Sign(pos_x[i]) * m001;
 				}
 				position.x = pos1.x + pos_x[i];
-				// z copies x, so the bolt zigzags diagonally in the xz plane.
-				position.z = position.x;
+				// z takes the same offset from pos1's depth, so the bolt zigzags diagonally in the xz plane.
+				position.z = pos1.z + pos_x[i];
 				line.SetPosition(i, position);
 				// The height climbs in 11 equal steps from pos1.y, so the last point reaches
 				// pos2.y.

@@ -364,8 +364,8 @@ public class GameGUI : MonoBehaviour
 		textSpeed.text = speed.ToString("##0");
 
 		// Dauer des aktuellen Rennens
-		float timeMinutes = Mathf.Floor(gameController.timePlayer / 60);
-		float timeSeconds = gameController.timePlayer - timeMinutes * 60;
+		float timeMinutes = Mathf.Floor(Mathf.Round(gameController.timePlayer * 10) / 600);
+		float timeSeconds = Mathf.Round(gameController.timePlayer * 10) / 10 - timeMinutes * 60;
 		textTime.text = timeMinutes.ToString("00") + ":" + timeSeconds.ToString("00.0");
 
 		// Abweichung zu Highscore.wert

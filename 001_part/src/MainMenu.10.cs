@@ -121,10 +121,10 @@ public partial class MainMenu : MonoBehaviour {
 
 	private string TimeToString(float time)
 	{
-		float teiler1 = time / 60;
+		float teiler1 = Mathf.Round(time * 10) / 600;
 		float minute = Mathf.Floor(teiler1);
 		float teiler2 = minute * 60;
-		float sekunde = time - teiler2;
+		float sekunde = Mathf.Round(time * 10) / 10 - teiler2;
 		return minute.ToString("00") + ":" + sekunde.ToString("00.0");
 	}
 

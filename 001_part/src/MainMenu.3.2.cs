@@ -191,9 +191,9 @@ public partial class MainMenu : MonoBehaviour {
 				int p = PlayerPrefs.GetInt("PlayerProfile", 1);
 				// The active profile index drops by one when it was at or after the deleted one,
 				// so it keeps pointing at the same person; deleting profile 1 while it is active
-				// gives 0.
+				// makes the next one, now profile 1, the active one.
 				if (p >= auswahl) {
-					p -= 1;
+					p = Mathf.Max(p - 1, 1);
 					PlayerPrefs.SetInt("PlayerProfile", p);
 					InitUser();
 				}

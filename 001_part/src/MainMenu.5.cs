@@ -432,16 +432,16 @@ public partial class MainMenu : MonoBehaviour {
 				case 3:
 					// Panels 3 and 4 treat zahl as seconds: 125.4 gives min 2, sec 5.4, shown as
 					// "02:05.4".
-					float min = Mathf.Floor(zahl/60);
-					float sec = zahl - min*60;
+					float min = Mathf.Floor(Mathf.Round(zahl*10)/600);
+					float sec = Mathf.Round(zahl*10)/10 - min*60;
 					label = min.ToString("00")+":"+sec.ToString("00.0");
 					GUI.color = Color.green;
 	                GUI.Label(new Rect(frame.x + z256, frame.y + z16 + 3f*zoom, z128, z32), label, textArial18);
 		            GUI.color = Color.white;
 					break;
 				case 4:
-					min = Mathf.Floor(zahl/60);
-					sec = zahl - min*60;
+					min = Mathf.Floor(Mathf.Round(zahl*10)/600);
+					sec = Mathf.Round(zahl*10)/10 - min*60;
 					label = min.ToString("00")+":"+sec.ToString("00.0");
 					GUI.color = Color.green;
 	                GUI.Label(new Rect(frame.x + z256, frame.y + z16 + 3f*zoom, z128, z32), label, textArial18);

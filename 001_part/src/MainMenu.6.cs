@@ -265,6 +265,7 @@ public partial class MainMenu : MonoBehaviour {
 		GUI.Label(new Rect(frame.x + z16, frame.y + z256 + z32 + z16,  frame.width - z32, z64), boote + " " + text.boats, textArialBold14);
 		GUI.Label(new Rect(frame.x + z512 + z64 + z32, frame.y + z32 + 11*zoom, z128, z32), "LEVEL " + level, textTransistor23);
 		textArial16.alignment = TextAnchor.UpperLeft;
+		textArialBold14.alignment = TextAnchor.UpperLeft;
 		GUI.DrawTexture(new Rect(frame.x + z512 + z32, frame.y + z256 + z32 + z8, z128, z32), boatSmall);
 		
 		// Chatbox

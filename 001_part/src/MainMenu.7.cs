@@ -304,7 +304,7 @@ public partial class MainMenu : MonoBehaviour {
 					GUI.DrawTexture(new Rect(frame.x+frame.width-z256-z16, frame.y+z128+z64+z8, z256, z128), mobileMotorLeft);
 					}
 				string mobileVrText;
-				if (gyroTouchMode > 0) {
+				if (mobileVr > 0) {
 					mobileVrText = "on";
 					}
 				else {

@@ -383,7 +383,7 @@ public partial class MainMenu : MonoBehaviour {
 		cameraObject.camera.rect=cameraRect;
 		cameraOn=true;
 
-		GameObject streckeVorschau=Instantiate(gameController.strecke[strecke],new Vector3(0,0,0),Quaternion.identity) as GameObject;
+		streckeVorschau=Instantiate(gameController.strecke[strecke],new Vector3(0,0,0),Quaternion.identity) as GameObject;
 		StreckenController scriptStrecke=streckeVorschau.GetComponent<StreckenController>();
 		cameraObject.animation.Play(scriptStrecke.animation);
 	}
@@ -393,6 +393,7 @@ public partial class MainMenu : MonoBehaviour {
 	void CameraOff() {
 		Destroy(cameraObject);
 		Destroy(cameraFrameObject);
+		Destroy(streckeVorschau);
 		cameraOn=false;
 	}
 

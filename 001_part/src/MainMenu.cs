@@ -101,7 +101,7 @@ public partial class MainMenu : MonoBehaviour {
 	
 	private bool cameraOn;
 	private Rect cameraRect,cameraFrameRect;
-	private GameObject cameraObject,cameraFrameObject;
+	private GameObject cameraObject,cameraFrameObject,streckeVorschau;
 	public GameObject cameraPrefab,cameraFramePrefab;
 	
 	//Connection

@@ -187,8 +187,15 @@ public class ModelKanalGerade : MonoBehaviour {
 		
 		// UV Zuweisung	
 		uv[vert] = new Vector2(uvX, 0);
+		// The slope points take the wall's v at their height.
+		for (int i = 1; i <= a; i ++) {
+			uv[vert + i] = new Vector2(uvX, faktor * steig1 / height);
+		}
 		for (int i = 0; i <= rotateSegmentAnz; i ++) {
-			uv[vert + i + 1] = new Vector2(uvX, faktorstep*i + faktor);
+			uv[vert + i + 1 + a] = new Vector2(uvX, faktorstep*i + faktor);
+		}
+		for (int i = rotateSegmentAnz + 2 + a; i < anzVertices - 1; i ++) {
+			uv[vert + i] = new Vector2(uvX, 1 - faktor * steig2 / height);
 		}
 		uv[vert + anzVertices - 1] = new Vector2(uvX, 1);
 		

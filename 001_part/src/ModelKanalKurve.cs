@@ -98,8 +98,8 @@ public class ModelKanalKurve : MonoBehaviour {
 		anzVertices = 4;
 		anzTri = 4;
 		// The collider uses half as many profiles as the visible mesh; integer division drops an
-		// odd remainder.
-		anzSegmente = anzahl / 2;
+		// odd remainder. Entry, straight and end need at least 2, with no arc profile between.
+		anzSegmente = Mathf.Max(anzahl / 2, 2);
 		vertices = new Vector3[(anzVertices * anzSegmente) + anzVertices];
 		tri = new int [anzTri * anzSegmente * 3];
 		Vector3 position1, position2;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.IO;
+using System.Globalization;
 
 public class StreckenController : MonoBehaviour {
 	// manuell
@@ -139,22 +140,22 @@ public class StreckenController : MonoBehaviour {
 						komma = line2.IndexOf("(", 0);
 						komma1 = line2.IndexOf(",", komma+1);
 						string number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotLeft[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotLeft[p].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf(",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotLeft[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotLeft[p].y);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf (",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotRight[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotRight[p].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf (")", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotRight[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotRight[p].y);
 						
 						p++;
 						
@@ -188,43 +189,43 @@ public class StreckenController : MonoBehaviour {
 						komma = line2.IndexOf("(", 0);
 						komma1 = line2.IndexOf(",", komma+1);
 						string number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotLeft[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotLeft[p].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf(",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotLeft[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotLeft[p].y);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf (",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotRight[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotRight[p].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf (")", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotRight[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotRight[p].y);
 						
 						// 2. Parameter.
 						komma = line2.IndexOf("(", komma1+2);
 						komma1 = line2.IndexOf(",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotLeft[p+1].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotLeft[p+1].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf(",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotLeft[p+1].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotLeft[p+1].y);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf(",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotRight[p+1].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotRight[p+1].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf(")", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotRight[p+1].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotRight[p+1].y);
 						
 						// Label-Ziel
 						string id = line2.Substring (line2.IndexOf("goto ")+5)+":";
@@ -245,22 +246,22 @@ public class StreckenController : MonoBehaviour {
 						komma = line2.IndexOf("(", 0);
 						komma1 = line2.IndexOf(",", komma+1);
 						string number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotLeft[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotLeft[p].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf(",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotLeft[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotLeft[p].y);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf (",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotRight[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotRight[p].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf (")", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotRight[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotRight[p].y);
 						
 						p++;
 						
@@ -272,7 +273,7 @@ public class StreckenController : MonoBehaviour {
 						komma = line2.IndexOf("(", 0);
 						komma1 = line2.IndexOf(")", komma+1);
 						string number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotLeft[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotLeft[p].x);
 						
 						p++;
 						
@@ -284,7 +285,7 @@ public class StreckenController : MonoBehaviour {
 						komma = line2.IndexOf("(", 0);
 						komma1 = line2.IndexOf(")", komma+1);
 						string number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotLeft[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotLeft[p].x);
 						
 						p++;
 						
@@ -296,22 +297,22 @@ public class StreckenController : MonoBehaviour {
 						komma = line2.IndexOf("(", 0);
 						komma1 = line2.IndexOf(",", komma+1);
 						string number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotLeft[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotLeft[p].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf(",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotLeft[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotLeft[p].y);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf (",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotRight[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotRight[p].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf (")", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out dotRight[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out dotRight[p].y);
 						
 						p++;
 					}
@@ -387,22 +388,22 @@ public class StreckenController : MonoBehaviour {
 						komma = line2.IndexOf("(", 0);
 						komma1 = line2.IndexOf(",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out checkLeft[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out checkLeft[p].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf(",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out checkLeft[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out checkLeft[p].y);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf (",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out checkRight[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out checkRight[p].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf (")", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out checkRight[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out checkRight[p].y);
 						
 						p++;
 						// checkDots counts only check lines, while p counts every command.
@@ -415,22 +416,22 @@ public class StreckenController : MonoBehaviour {
 						komma = line2.IndexOf("(", 0);
 						komma1 = line2.IndexOf(",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out checkLeft[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out checkLeft[p].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf(",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out checkLeft[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out checkLeft[p].y);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf (",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out checkRight[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out checkRight[p].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf (")", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out checkRight[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out checkRight[p].y);
 						
 						p++;
 						
@@ -441,22 +442,22 @@ public class StreckenController : MonoBehaviour {
 						komma = line2.IndexOf("(", 0);
 						komma1 = line2.IndexOf(",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out checkLeft[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out checkLeft[p].x);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf(",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out checkLeft[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out checkLeft[p].y);
 						
 						komma = komma1;
 						komma1 = line2.IndexOf (",", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out checkRight[p].x);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out checkRight[p].x);
 						 
 						komma = komma1;
 						komma1 = line2.IndexOf (")", komma+1);
 						number = line2.Substring(komma+1, komma1-komma-1);
-						float.TryParse (number, out checkRight[p].y);
+						float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out checkRight[p].y);
 						
 						p++;
 					}

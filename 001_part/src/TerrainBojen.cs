@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.IO;
+using System.Globalization;
 
 public class TerrainBojen : MonoBehaviour {
 	public GameObject boje1;
@@ -141,22 +142,25 @@ public class TerrainBojen : MonoBehaviour {
 				}
 				
 				// Each line reads boje(type,x,z). Any field that fails to parse becomes 0, and a
-				// non-empty line shorter than 5 characters throws.
-				if ((line.Length>0) && (line.Substring (0, 5) == "boje(")) {
+				// line without both commas and the closing bracket is skipped.
+				if ((line.Length>0) && line.StartsWith("boje(")) {
 					komma = line.IndexOf("(", 0);
 					komma1 = line.IndexOf(",", komma+1);
+					if (komma1 < 0) continue;
 					number = line.Substring(komma+1, komma1-komma-1);
 					int.TryParse (number, out strtype);
 					
 					komma = komma1;
 					komma1 = line.IndexOf(",", komma+1);
+					if (komma1 < 0) continue;
 					number = line.Substring(komma+1, komma1-komma-1);
-					float.TryParse (number, out strx);
+					float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out strx);
 					
 					komma = komma1;
 					komma1 = line.IndexOf(")", komma+1);
+					if (komma1 < 0) continue;
 					number = line.Substring(komma+1, komma1-komma-1);
-					float.TryParse (number, out strz);
+					float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out strz);
 					
 					this.SetBoje(strtype, strx, strz);
 				}

@@ -316,6 +316,7 @@ namespace UnityEngine
 
 		internal static float Min(float a, float b) => a < b ? a : b;
 		internal static float Max(float a, float b) => a > b ? a : b;
+		public static int Max(int a, int b) => a > b ? a : b;
 
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +13,11 @@ namespace Game.Tests {
 
 		[Fact]
 		public void ParsersReadTheCourseFiles() {
-			StreckenController s = Track(5);
+			// The files write decimals with a point, whatever the device's culture.
+			CultureInfo keep = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = Fresh.CommaDecimals();
+			StreckenController s;
+			try { s = Track(5); } finally { CultureInfo.CurrentCulture = keep; }
 			Assert.Equal(65, s.dotMakro.Length);
 			Assert.Equal(0, s.dotMakro[0]);
 			Assert.Equal(new Vector2(0, -72), s.dotLeft[0]);

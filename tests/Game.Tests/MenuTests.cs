@@ -62,6 +62,11 @@ namespace Game.Tests {
 			Assert.Equal("Captain Nemo of the Naut", new UserProfile(1).name);
 			Assert.Equal(2, new UserProfile(1).textureIndex);
 			Assert.Equal("", PlayerPrefs.GetString("PlayerName2", ""));
+
+			// Delete the active profile 1: the added profile moves down to 1 and becomes the active one.
+			Do("button iconPeopleAdd", "run 1", "button Edit", "run 1", "button Delete", "run 0.5", "button Delete", "run 1");
+			Assert.Equal(1, PlayerPrefs.GetInt("PlayerProfile", 1));
+			Assert.Equal("Guest", new UserProfile(1).name);
 		}
 
 		[Fact]

@@ -47,7 +47,10 @@ namespace Game.Tests {
 		[Fact]
 		public void LeagueRaceAtLevelOneDrivenByThePlayerPaysThePrizeAndSavesTheHighscores() {
 			game.Start();
-			Do("run 28", "button Home", "run 1", "button Race", "run 1", "button Select", "run 1", "button Select", "run 5");
+			Do("run 28", "button Home", "run 1", "button Race", "run 1", "button Select", "run 1", "button Select", "run 1");
+			// A slower switch to the cockpit than the scene's, set before the start lights.
+			GameObject.FindWithTag("MainCamera").GetComponent<CameraController>().switchtime = 2;
+			Do("run 4");
 			// The read-outs show from the start lights on; the camera has reached the cockpit a few seconds later.
 			Assert.DoesNotContain(Engine.Objects, g => g.name == "textSpeed");
 			GameController gc = Controller();

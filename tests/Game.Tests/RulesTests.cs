@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -43,9 +44,32 @@ namespace Game.Tests {
 			Assert.Equal(1, tampered.level);
 			Assert.Equal(-1, PlayerPrefs.GetInt("PlayerMoney1", -1));
 		}
+
+		[Fact]
+		public void TamperedDayBonusIsResetOnceWithTheResetValues() {
+			Bonus saved = new Bonus(false);
+			saved.SetBonus(3);
+			saved.SaveBonus();
+			PlayerPrefs.SetInt("Bonus", 0);
+			List<string> log = new List<string>();
+			Engine.LogHandler = log.Add;
+			try {
+				Assert.True(new Bonus(true).CheckBonus(3));
+				Assert.True(new Bonus(true).CheckBonus(15));
+			} finally { Engine.LogHandler = System.Console.WriteLine; }
+			Assert.Equal(new[] { "Reset Bonus" }, log);
+		}
 	}
 
 	static class Fresh {
+		// A device whose culture writes decimals with a comma and groups thousands with a point.
+		public static CultureInfo CommaDecimals() {
+			CultureInfo c = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+			c.NumberFormat.NumberDecimalSeparator = ",";
+			c.NumberFormat.NumberGroupSeparator = ".";
+			return c;
+		}
+
 		// A new engine with an empty data folder (PlayerPrefs, persistentDataPath).
 		public static string Engine() {
 			string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -25,6 +26,13 @@ namespace Game.Tests {
 		public void CanalAndBillboardMeshesHaveTheCountsTheirParametersGive() {
 			// 10 segments: 11 rings of 15 vertices + 2 for the slope, 28 + 4 triangles a segment.
 			Counts("KanalGerade", 11 * 17, 10 * 32);
+			// Along each ring, slope points too, v climbs from 0 to 1 at the ring's one u; the cut end ring's u is shifted by height.
+			Vector2[] uv = Mesh("KanalGerade").uv;
+			for (int ring = 0; ring < 11; ring++)
+				for (int i = 1; i < 17; i++) {
+					Assert.True(uv[ring * 17 + i].y >= uv[ring * 17 + i - 1].y, "ring " + ring + " vertex " + i);
+					if (ring < 10) Assert.Equal(uv[ring * 17].x, uv[ring * 17 + i].x);
+				}
 			// 8: entry, straight, 6 arc and end rings of 15 vertices, 28 triangles between two.
 			Counts("KanalKurve", 9 * 15, 8 * 28);
 			// A T junction of 6 steps: 2 corners of 9 rings of 8 vertices (8 strips of 14 triangles), 2 end caps of 2 rings (1 strip).
@@ -41,6 +49,45 @@ namespace Game.Tests {
 			Counts("BillboardCows", 8 * 4, 8 * 2);
 			// Trees stand on the terrain's flat land, 1 m above the water.
 			Assert.All(Mesh("BillboardTrees").vertices.Where((v, i) => i % 4 < 2), v => Assert.Equal(1f, v.y, 3));
+		}
+
+		[Fact]
+		public void CowsWithoutATerrainAndACurveOfThreeSegmentsAreBuilt() {
+			GameObject cows = new GameObject("Cows");
+			cows.AddComponent<MeshFilter>();
+			cows.AddComponent<BillboardCows>().anzahl = 2;
+			GameObject curve = new GameObject("Curve");
+			curve.AddComponent<MeshFilter>();
+			MeshCollider collider = curve.AddComponent<MeshCollider>();
+			ModelKanalKurve k = curve.AddComponent<ModelKanalKurve>();
+			k.anzahl = 3; k.length1 = 20; k.length2 = 20; k.height = 5; k.width = 20; k.radius = 30;
+			Engine.Run(0.02f);
+			Assert.Equal(2 * 4, cows.GetComponent<MeshFilter>().mesh.vertices.Length);
+			// The collider: entry, straight and end profiles of 4 vertices, two walls of 2 triangles between two.
+			Assert.Equal((3 * 4, 2 * 4), (collider.sharedMesh.vertices.Length, collider.sharedMesh.triangles.Length / 3));
+		}
+
+		[Fact]
+		public void BuoyListSkipsBrokenLinesAndReadsDecimalPointsOnACommaCulture() {
+			TerrainBojen t = new GameObject("Buoys").AddComponent<TerrainBojen>();
+			t.boje3 = new GameObject("Boje3");
+			t.bojen = new TextAsset { text = "x\nboje(3,7\nboje(3,1.5,-2.5)\nboje(3,4.5,-3.5\n" };
+			CultureInfo keep = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = Fresh.CommaDecimals();
+			try { Engine.Run(0.02f); } finally { CultureInfo.CurrentCulture = keep; }
+			Vector3[] placed = Engine.Objects.Where(g => g.transform.parent == t.transform).Select(g => g.transform.position).ToArray();
+			Assert.Equal(new[] { new Vector3(1.5f, 0, -2.5f) }, placed);
+		}
+
+		[Fact]
+		public void LightningRunsFromItsStartPointDownToItsEndPoint() {
+			LineRenderer line = Engine.Objects.First(g => g.name == "Lightning").GetComponent<LineRenderer>();
+			// Until the first flash the line holds no points.
+			for (int i = 0; i < 500 && line.positions[0].y == 0; i++) Engine.Run(0.02f);
+			// The zigzag's offsets stay under a metre from the start point's x and z (400, 300).
+			Assert.All(line.positions, p => Assert.True(Mathf.Abs(p.x - 400) < 1 && Mathf.Abs(p.z - 300) < 1, p.ToString()));
+			Assert.Equal(120f, line.positions[0].y, 3);
+			Assert.Equal(0f, line.positions[11].y, 3);
 		}
 
 		[Fact]
