@@ -430,19 +430,14 @@ public partial class MainMenu : MonoBehaviour {
 					GUI.Label(new Rect(frame.x + z256 + z16, frame.y+z8+5*zoom, z128, z32), zahl.ToString()+".", textArialBold30);
 					break;
 				case 3:
-					// Panels 3 and 4 treat zahl as seconds: 125.4 gives min 2, sec 5.4, shown as
-					// "02:05.4".
-					float min = Mathf.Floor(Mathf.Round(zahl*10)/600);
-					float sec = Mathf.Round(zahl*10)/10 - min*60;
-					label = min.ToString("00")+":"+sec.ToString("00.0");
+					// Panels 3 and 4 treat zahl as seconds: 125.4 is shown as "02:05.4".
+					label = TimeToString(zahl);
 					GUI.color = Color.green;
 	                GUI.Label(new Rect(frame.x + z256, frame.y + z16 + 3f*zoom, z128, z32), label, textArial18);
 		            GUI.color = Color.white;
 					break;
 				case 4:
-					min = Mathf.Floor(Mathf.Round(zahl*10)/600);
-					sec = Mathf.Round(zahl*10)/10 - min*60;
-					label = min.ToString("00")+":"+sec.ToString("00.0");
+					label = TimeToString(zahl);
 					GUI.color = Color.green;
 	                GUI.Label(new Rect(frame.x + z256, frame.y + z16 + 3f*zoom, z128, z32), label, textArial18);
 		            GUI.color = Color.white;

@@ -1,4 +1,3 @@
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -14,10 +13,8 @@ namespace Game.Tests {
 		[Fact]
 		public void ParsersReadTheCourseFiles() {
 			// The files write decimals with a point, whatever the device's culture.
-			CultureInfo keep = CultureInfo.CurrentCulture;
-			CultureInfo.CurrentCulture = Fresh.CommaDecimals();
-			StreckenController s;
-			try { s = Track(5); } finally { CultureInfo.CurrentCulture = keep; }
+			StreckenController s = null;
+			Fresh.OnCommaDecimals(() => s = Track(5));
 			Assert.Equal(65, s.dotMakro.Length);
 			Assert.Equal(0, s.dotMakro[0]);
 			Assert.Equal(new Vector2(0, -72), s.dotLeft[0]);

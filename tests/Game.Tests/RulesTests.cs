@@ -62,12 +62,13 @@ namespace Game.Tests {
 	}
 
 	static class Fresh {
-		// A device whose culture writes decimals with a comma and groups thousands with a point.
-		public static CultureInfo CommaDecimals() {
-			CultureInfo c = (CultureInfo)CultureInfo.InvariantCulture.Clone();
-			c.NumberFormat.NumberDecimalSeparator = ",";
-			c.NumberFormat.NumberGroupSeparator = ".";
-			return c;
+		// Runs work as on a device whose culture writes decimals with a comma and groups thousands with a point.
+		public static void OnCommaDecimals(System.Action work) {
+			CultureInfo keep = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+			comma.NumberFormat.NumberDecimalSeparator = ",";
+			comma.NumberFormat.NumberGroupSeparator = ".";
+			CultureInfo.CurrentCulture = comma;
+			try { work(); } finally { CultureInfo.CurrentCulture = keep; }
 		}
 
 		// A new engine with an empty data folder (PlayerPrefs, persistentDataPath).

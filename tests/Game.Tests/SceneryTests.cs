@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -72,9 +71,7 @@ namespace Game.Tests {
 			TerrainBojen t = new GameObject("Buoys").AddComponent<TerrainBojen>();
 			t.boje3 = new GameObject("Boje3");
 			t.bojen = new TextAsset { text = "x\nboje(3,7\nboje(3,1.5,-2.5)\nboje(3,4.5,-3.5\n" };
-			CultureInfo keep = CultureInfo.CurrentCulture;
-			CultureInfo.CurrentCulture = Fresh.CommaDecimals();
-			try { Engine.Run(0.02f); } finally { CultureInfo.CurrentCulture = keep; }
+			Fresh.OnCommaDecimals(() => Engine.Run(0.02f));
 			Vector3[] placed = Engine.Objects.Where(g => g.transform.parent == t.transform).Select(g => g.transform.position).ToArray();
 			Assert.Equal(new[] { new Vector3(1.5f, 0, -2.5f) }, placed);
 		}
