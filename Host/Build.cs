@@ -82,7 +82,7 @@ namespace Host {
 			return t;
 		}
 
-		/// <summary>A TextAsset from a file of 001_part/data (copied beside the host).</summary>
+		/// <summary>A TextAsset from a file of Assets/Data (copied beside the host).</summary>
 		public static TextAsset Text(string file) {
 			return new TextAsset { name = Path.GetFileNameWithoutExtension(file), text = File.ReadAllText(Path.Combine(DataFolder, file)) };
 		}

@@ -222,7 +222,7 @@ namespace Host {
 			return b;
 		}
 
-		// The buoys along the borders, from the list in 001_part/data/bojen.txt.
+		// The buoys along the borders, from the list in Assets/Data/bojen.txt.
 		static void Buoys() {
 			GameObject g = At("TerrainBojen", 0, 0, 0);
 			Add<TerrainBojen>(g, t => {

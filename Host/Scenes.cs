@@ -110,7 +110,7 @@ namespace Host {
 
 		static GameObject TrackPrefab(int nr, TextAsset autopilot, TextAsset reglement) {
 			GameObject track = Prefab("Strecke" + nr, "Strecke");
-			// One course (001_part/data) serves every track: an oval around the origin, run anticlockwise,
+			// One course (Assets/Data) serves every track: an oval around the origin, run anticlockwise,
 			// the start line across the south straight at x = 0. The tracks differ in name, laps, level, difficulty.
 			// A track is released at the first level whose level steps race on it (Variables' step table).
 			Variables steps = P("Variables").GetComponent<Variables>();
