@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-	// Jobs 12 and 13: the online calls of the menu (version, player id, results, ad request, rating message)
+	// The online calls of the menu (version, player id, results, ad request, rating message)
 	// and the highscores screen, on the stand-in server and without one.
 	public class OnlineTests : System.IDisposable {
 		GameServer.Server server;

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-	// Jobs 2, 5, 6: boats driven by their own BoatController and Autopilot on the course, a race from the menu.
+	// Boats driven by their own BoatController and Autopilot on the course, a race from the menu.
 	public class RaceTests : ServedGame {
 		static Transform[] Boats() { return Engine.Objects.Where(g => g.name == "Boat" && g.transform.parent != null).Select(g => g.transform).ToArray(); }
 

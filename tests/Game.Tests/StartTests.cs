@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-	// Jobs 1-3: start-up logo, the intro race, the menu it hands over to.
+	// The start-up logo, the intro race, the menu it hands over to.
 	public class StartTests {
 		readonly Host.Game game = Fresh.Game();
 

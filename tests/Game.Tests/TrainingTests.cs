@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-	// Jobs 7 and 8: the training modes on track 1 and the tutorial on track 0, from the first start's training choice.
+	// The training modes on track 1 and the tutorial on track 0, from the first start's training choice.
 	public class TrainingTests : ServedGame {
 		static bool Drawn(string kind, string text) { return GUI.Screen.Any(d => d.kind == kind && d.text == text); }
 		static BoatController[] Boats() { return Engine.Objects.Select(g => g.GetComponent<BoatController>()).Where(b => b != null).ToArray(); }
