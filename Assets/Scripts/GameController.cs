@@ -118,7 +118,7 @@ public class GameController : MonoBehaviour
 	private int logSize = 1500;
 	private int logSizeAdmin = 25000;
 	private float logPlayTime = 10f;
-	private float logPayStep = 5f;
+	private float logPlayStep = 5f;
 	private float logSpeed = 1f; //backup last logSpeed
 	public Vector3[,] logPosition;
 	public Quaternion[,] logRotation;
@@ -508,7 +508,7 @@ public class GameController : MonoBehaviour
 			if (variables.networkServer)
 			{
 				UnityEngine.Random.seed = (int) Time.time;
-				int randRandom;
+				int position;
 				int[] boatsRandom = new int[variables.networkMembers];
 				boatNetwork = new NetworkPlayer[variables.networkMembers];
 				boatNetworkStatus = new int[variables.networkMembers];
@@ -521,10 +521,10 @@ public class GameController : MonoBehaviour
 				{
 					do
 					{
-						randRandom = UnityEngine.Random.Range(0, variables.networkMembers);
+						position = UnityEngine.Random.Range(0, variables.networkMembers);
 					}
-					while (boatsRandom[randRandom] >= 0);
-					boatsRandom[randRandom] = i;
+					while (boatsRandom[position] >= 0);
+					boatsRandom[position] = i;
 				}
 				for (int i = 0; i < variables.networkMembers; i++)
 				{
@@ -560,7 +560,7 @@ public class GameController : MonoBehaviour
 		//Boote
 		GameObject boot;
 		BoatController boatController;
-		PlayerController inputController;
+		PlayerController playerController;
 		Autopilot autopilot;
 		Vector3 startPosition;
 		Quaternion startRotation;
@@ -669,8 +669,8 @@ public class GameController : MonoBehaviour
 		}
 		//Boot Player Zuordnung
 		boatPosition[boatPlayer] = boot.transform.Find("Boat");
-		inputController = boatPosition[boatPlayer].GetComponent<PlayerController>();
-		inputController.enabled = true;
+		playerController = boatPosition[boatPlayer].GetComponent<PlayerController>();
+		playerController.enabled = true;
 		playerBoat = boatPosition[boatPlayer].gameObject;
 		boatController = boatPosition[boatPlayer].GetComponent<BoatController>();
 		boatController.boatMode = 2;
@@ -2121,21 +2121,21 @@ public class GameController : MonoBehaviour
 
 	private bool[] GameLogCalculate()
 	{
-		bool[] array = new bool[3];
+		bool[] view = new bool[3];
 		if (variables.networkGame && variables.networkMembers > 1 ||
 		    variables.gameMode == 5)
 		{
-			array[0] = false;
-			array[1] = false;
-			array[2] = false;
+			view[0] = false;
+			view[1] = false;
+			view[2] = false;
 		}
 		else
 		{
-			array[0] = true;
-			array[1] = true;
-			array[2] = true;
+			view[0] = true;
+			view[1] = true;
+			view[2] = true;
 		}
-		return array;
+		return view;
 	}
 
 	public void GameLogSpeedNormal()
@@ -2311,7 +2311,7 @@ public class GameController : MonoBehaviour
 		int playTime = (int) (logPlayTime / Time.fixedDeltaTime);
 		if (logEventOutsideWater)
 		{
-			playTime += (int) (logPayStep / Time.fixedDeltaTime);
+			playTime += (int) (logPlayStep / Time.fixedDeltaTime);
 		}
 		if (playTime > (logSize-1))
 		{
