@@ -5,13 +5,13 @@ public class DestroyByContact : MonoBehaviour {
 		// Only objects tagged Player or Boat count. The BoatController must sit on the collider's
 		// own GameObject.
 		if (other.tag == "Player" || other.tag == "Boat") {
-			BoatController b = other.GetComponent<BoatController>();
-			if (b == null) {
+			BoatController boatController = other.GetComponent<BoatController>();
+			if (boatController == null) {
 				Debug.Log("Cannot find 'BoatController' script");
 				return;
 			}
 			Debug.Log("Collision Destroy");
-			b.CollisionDestroy(1);
+			boatController.CollisionDestroy(1);
 		}
 	}
 }
