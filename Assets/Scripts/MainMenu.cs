@@ -248,10 +248,10 @@ public partial class MainMenu : MonoBehaviour {
 		for(int a=0;a<animationen;a++){
 			animationStatus[a] = 0;}
 		
-		Resolution r = Screen.currentResolution;
+		Resolution resolution = Screen.currentResolution;
 		changeQualityLevel = QualitySettings.GetQualityLevel();
-		changeResolutionWidth = r.width;
-		changeResolutionHeight = r.height;
+		changeResolutionWidth = resolution.width;
+		changeResolutionHeight = resolution.height;
 		
 		// A status of 0 means no check has been made yet; any other value is set to -1 so the
 		// version screen is not shown again on this load.
@@ -293,7 +293,7 @@ public partial class MainMenu : MonoBehaviour {
 		// profiles change.
 		if(installId == 0 && playerId>0){
 			installId = playerId;
-			PlayerPrefs.SetInt("InstallId",(int)installId);
+			PlayerPrefs.SetInt("InstallId",installId);
 		}
 		
 		// An id of 0 means no id has been assigned yet, so one is requested online.
