@@ -599,11 +599,11 @@ public partial class MainMenu : MonoBehaviour {
 		if (auswahlOffset == 0) {
 			// legale Strecken
 			auswahlAnz = streckeAnzLiga; // Anzahl Strecken in der Liste festlegen
-			int streckeLevel = variables.LevelStepStrecke(playerLevel, playerSublevel); // strecke index for player level
-			if (streckeLevel > 0) {
+			int levelStepStrecke = variables.LevelStepStrecke(playerLevel, playerSublevel); // strecke index for player level
+			if (levelStepStrecke > 0) {
 				// Levelstep möglich -> entsprechende Strecknansicht anzeigen
 				for (int i=1; i<streckeSort.Length; i++) {
-					if (streckeSort[i] == streckeLevel) {
+					if (streckeSort[i] == levelStepStrecke) {
 						auswahl = i;
 						auswahlSpecial = auswahl;
 					}
@@ -680,8 +680,8 @@ public partial class MainMenu : MonoBehaviour {
 			name = "select";
 		}
 		// Qualifizierung für nächsten Level anzeigen
-		int streckeLevel = variables.LevelStepStrecke(playerLevel, playerSublevel); // strecke index for player level
-		if (strecke == streckeLevel && auswahl == playerLevel) {
+		int levelStepStrecke = variables.LevelStepStrecke(playerLevel, playerSublevel); // strecke index for player level
+		if (strecke == levelStepStrecke && auswahl == playerLevel) {
 			GrafikStreckeQualifikation(new Rect(zFrame[1].x, zH1, zFrame[1].width, zFrame[1].height));
 		}
 		if (auswahl < auswahlAnz-1) {
@@ -992,11 +992,11 @@ public partial class MainMenu : MonoBehaviour {
 		if (auswahlOffset == 0) {
 			// legale Strecken
 			auswahlAnz = streckeAnzLiga; // Anzahl Strecken in der Liste festlegen
-			int streckeLevel = variables.LevelStepStrecke(playerLevel, playerSublevel); // strecke index for player level
-			if (streckeLevel > 0) {
+			int levelStepStrecke = variables.LevelStepStrecke(playerLevel, playerSublevel); // strecke index for player level
+			if (levelStepStrecke > 0) {
 				// Levelstep möglich -> entsprechende Strecknansicht anzeigen
 				for (int i=1; i<streckeSort.Length; i++) {
-					if (streckeSort[i] == streckeLevel) {
+					if (streckeSort[i] == levelStepStrecke) {
 						auswahl = i;
 					}
 				}
