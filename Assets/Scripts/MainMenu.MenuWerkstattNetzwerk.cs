@@ -431,9 +431,9 @@ void MenuNetzwerkGamelist() {
 			}
 		}
 	} else if (networkHostConnectionError > 0) {
-		string text1 = "connection problem";
-		string text2 = "- there may be no internet connection\n- master server may be down";
-		GrafikNetzwerkError(new Rect((screenWidth - z512)/2, (screenHeight - z256)/2, z512, z256), text1, text2, "You can not play a multiplayer game");
+		string headline = "connection problem";
+		string reasons = "- there may be no internet connection\n- master server may be down";
+		GrafikNetzwerkError(new Rect((screenWidth - z512)/2, (screenHeight - z256)/2, z512, z256), headline, reasons, "You can not play a multiplayer game");
 	}
 	
 	// nur wenn in der Zwischenzeit noch keine Games erstellt / geloescht wurden, ansonsten aendern die Menuanzeigen uneinheitlich
@@ -603,14 +603,14 @@ void MenuNetzwerkGame() {
 			break;
 		}
 	} else if(networkController.networkConnectionError > 0) {
-		string text1 = "connection problem";
-		string text2 = "- game may has been closed\n- connection may be broken\n- master server may be down";
+		string headline = "connection problem";
+		string reasons = "- game may has been closed\n- connection may be broken\n- master server may be down";
 		// Error 2 means the lobby refused the join, as opposed to a broken connection (1).
 		if (networkController.networkConnectionError == 2) {
-			text1 = "lineup complete";
-			text2 = "- race may has already been started\n- all starting position may be occupied";
+			headline = "lineup complete";
+			reasons = "- race may has already been started\n- all starting position may be occupied";
 		}
-		GrafikNetzwerkError(new Rect((screenWidth - z512)/2, (screenHeight - z256)/2, z512, z256), text1, text2, "You can not join the game");
+		GrafikNetzwerkError(new Rect((screenWidth - z512)/2, (screenHeight - z256)/2, z512, z256), headline, reasons, "You can not join the game");
 	}
 
 	if (GrafikMenuExit ("Back") || GuiKeycheck() == "escape") {
