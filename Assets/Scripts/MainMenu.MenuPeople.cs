@@ -172,32 +172,32 @@ public partial class MainMenu : MonoBehaviour {
 		UserProfile user = new UserProfile(auswahl);
 		switch (GrafikDelete(new Rect((screenWidth - z512) / 2, (screenHeight - z256 - z64) / 2, z512, z256), user.name)) {
 			case 1:
-				int s = PlayerPrefs.GetInt("PlayerProfiles", 1);
+				int anzProfile = PlayerPrefs.GetInt("PlayerProfiles", 1);
 
 				// user - shift all profiles left
 				user.DeleteProfile(configTitel.Length, streckeSort.Length - 1);
-				for (int i = auswahl + 1; i <= s; i++) {
+				for (int i = auswahl + 1; i <= anzProfile; i++) {
 					user = new UserProfile(i);
 					user.CopyProfile(i - 1, configTitel.Length, streckeSort.Length - 1);
 				}
 
 				// delete lastest profile
-				user = new UserProfile(s);
+				user = new UserProfile(anzProfile);
 				user.DeleteProfile(configTitel.Length, streckeSort.Length - 1);
 				
-				PlayerPrefs.SetInt("PlayerProfiles", s - 1);
+				PlayerPrefs.SetInt("PlayerProfiles", anzProfile - 1);
 
 				// aktive userPrefs-Profiles change
-				int p = PlayerPrefs.GetInt("PlayerProfile", 1);
+				int aktProfil = PlayerPrefs.GetInt("PlayerProfile", 1);
 				// The active profile index drops by one when it was at or after the deleted one,
 				// so it keeps pointing at the same person; deleting profile 1 while it is active
 				// makes the next one, now profile 1, the active one.
-				if (p >= auswahl) {
-					p = Mathf.Max(p - 1, 1);
-					PlayerPrefs.SetInt("PlayerProfile", p);
+				if (aktProfil >= auswahl) {
+					aktProfil = Mathf.Max(aktProfil - 1, 1);
+					PlayerPrefs.SetInt("PlayerProfile", aktProfil);
 					InitUser();
 				}
-				this.menu = MenuInit(18, p);
+				this.menu = MenuInit(18, aktProfil);
 				break;
 		}
 
