@@ -157,8 +157,7 @@ public partial class MainMenu : MonoBehaviour {
 			PlayerPrefs.SetInt("QualityAutomatic", 1);
 			break;
 		case 3:
-			string[] qualityList = QualitySettings.names;
-			changeQualityLevel = qualityList.Length - 1;
+			changeQualityLevel = QualitySettings.names.Length - 1;
 			PlayerPrefs.SetInt("DetailsLevel", 2);
 			PlayerPrefs.SetInt("QualityAutomatic", 1);
 			break;
@@ -294,7 +293,7 @@ public partial class MainMenu : MonoBehaviour {
 	/// without saving anything.
 	/// </summary>
 	void MenuSettingsControllerDisplay() {
-		string k = string.Empty;
+		string text = string.Empty;
 		int axisSign = 0;
 		int detectKey = -1;
 		Rect zn = new Rect(zW1, zH1, z512 + z256, z256 + z64 + z32);
@@ -331,15 +330,15 @@ public partial class MainMenu : MonoBehaviour {
 		GUI.Label(new Rect(zn.x + z32 + z16, zn.y + z128 + 60*zoom, z256, z32),
 			"or stick", textArialBold18);
 
-		k = GrafikSettingsControllerActivity(zK, detectKey, axisSign, Color.green);
+		text = GrafikSettingsControllerActivity(zK, detectKey, axisSign, Color.green);
 
-		if (k != string.Empty) {
+		if (text != string.Empty) {
 			GUI.Label(new Rect(zn.x + z512 + z64 + z16, zn.y + z128 + z16, z256, z32), 
 				"pressed:", textArial16);
 			GUI.Label(new Rect(zn.x + z512 + z64 + z16, zn.y + z128 + 40*zoom, z256, z32),
-				k, textArialBold18);
+				text, textArialBold18);
 			if (editText != string.Empty) {
-				GUI.Label(new Rect(zn.x + z512 + z64 + z32, zn.y + z256 + 16*zoom, z256, z32),
+				GUI.Label(new Rect(zn.x + z512 + z64 + z32, zn.y + z256 + z16, z256, z32),
 					"game action:", textArial16);
 				GUI.Label(new Rect(zn.x + z512 + z64 + z32, zn.y + z256 + 40*zoom, z256, z32),
 					editText, textArialBold18);
