@@ -212,8 +212,8 @@ public partial class MainMenu : MonoBehaviour {
 		float xFactor, yFactor, factor1, factor2;
 		Rect pos = new Rect (0, 0, 0, 0);
 		
-		xFactor = (float)screenWidth / (float)variables.zoomScreenWidth;
-		yFactor = (float)screenHeight / (float)variables.zoomScreenHeight;
+		xFactor = (float)screenWidth / variables.zoomScreenWidth;
+		yFactor = (float)screenHeight / variables.zoomScreenHeight;
 
 		if (xFactor < yFactor) {
 			factor1 = xFactor;
@@ -221,8 +221,8 @@ public partial class MainMenu : MonoBehaviour {
 			factor1 = yFactor;
 		}
 
-		xFactor = (float)screenWidth / (float)784;
-		yFactor = (float)screenHeight / (float)464;
+		xFactor = screenWidth / 784f;
+		yFactor = screenHeight / 464f;
 		if (xFactor < yFactor) {
 			factor2 = xFactor;
 		} else {
