@@ -44,10 +44,10 @@ public partial class MainMenu : MonoBehaviour {
 		
 		// A horizontal swipe over the centre card of more than z16 either way counts as a step;
 		// swiping right (positive) moves to the left neighbour, as a finger dragging content.
-		float messure = TouchAreaHorizontal(zRectCharakter[1]);
+		float swipe = TouchAreaHorizontal(zRectCharakter[1]);
 		
-			if(messure > z16) { guiSelect = "left";}
-			if(messure < -z16) { guiSelect = "right";}
+			if(swipe > z16) { guiSelect = "left";}
+			if(swipe < -z16) { guiSelect = "right";}
 		
 		// Input is taken only when no animation is running, so a click, swipe or key during a
 		// slide is dropped instead of stacking a second step.
@@ -140,16 +140,16 @@ public partial class MainMenu : MonoBehaviour {
 			// 0.
 			highscoreTrack[all].time = PlayerPrefs.GetFloat("HighscoreTime"+highscoreTrack[all].track.ToString(), 0);
 			highscoreTrack[all].playerLevel = PlayerPrefs.GetInt("HighscoreLevel"+highscoreTrack[all].track.ToString(), 0);
-			StreckenController streckenData = gameController.strecke[highscoreTrack[all].track].GetComponent<StreckenController>() as StreckenController;		
+			StreckenController streckenData = gameController.strecke[highscoreTrack[all].track].GetComponent<StreckenController>();		
 			highscoreTrack[all].nameTrack = streckenData.streckenname;
 
 			// Player id 0 means no holder is stored, in which case the name is left empty and flag
 			// 0 means no flag.
-			int playerID = PlayerPrefs.GetInt("HighscorePlayer"+highscoreTrack[all].track.ToString(), 0);
-			if(playerID > 0)
+			int highscorePlayerId = PlayerPrefs.GetInt("HighscorePlayer"+highscoreTrack[all].track.ToString(), 0);
+			if(highscorePlayerId > 0)
 			{
 				UserProfile userData;
-				userData = new UserProfile(playerID);
+				userData = new UserProfile(highscorePlayerId);
 
 				highscoreTrack[all].namePlayer = userData.name;
 				highscoreTrack[all].flag = userData.flag;
@@ -299,11 +299,11 @@ public partial class MainMenu : MonoBehaviour {
 		float zBreite = 640*zoom;
 		Rect zHeadline = new Rect(screenWidth-zBreite-z16, z16, zBreite, z32);
 		string zText = StringCut(playerName, z256-z32, textArialBold18);
-		float zTextBreite = (float) textArialBold18.CalcSize(new GUIContent(zText)).x;
+		float zTextBreite = textArialBold18.CalcSize(new GUIContent(zText)).x;
 		// The name is centred near a point 368*zoom into the header; with a flag the text moves
 		// 18*zoom left to make room for the flag icon drawn after it.
-		float zFlag = zHeadline.x+216*zoom+152*zoom - zTextBreite/2;		// Text ungefaehr im Rahmen zentreiert; keine genaue Textbreitenermittlung moeglich
-		if(playerFlag > 0) { zFlag = zFlag - 18*zoom; }
+		float zTextX = zHeadline.x+216*zoom+152*zoom - zTextBreite/2;		// Text ungefaehr im Rahmen zentreiert; keine genaue Textbreitenermittlung moeglich
+		if(playerFlag > 0) { zTextX = zTextX - 18*zoom; }
 		GUI.Box(zHeadline,string.Empty);
 		// The shared style's alignment is changed for this label and set back to UpperLeft
 		// afterwards, because other methods reuse the same GUIStyle.
@@ -312,13 +312,13 @@ public partial class MainMenu : MonoBehaviour {
 			
 		GUI.Label(new Rect(zHeadline.x+z16, zHeadline.y+3f*zoom, zBreite, z32), "LEVEL "+playerLevel.ToString(), textTransistor23);
 		
-		GUI.Label(new Rect(zFlag,zHeadline.y,zTextBreite,z32), zText, textArialBold18);
+		GUI.Label(new Rect(zTextX,zHeadline.y,zTextBreite,z32), zText, textArialBold18);
 		textArialBold18.alignment = TextAnchor.UpperLeft;
 		
 		if(playerFlag > 0) {
 			// The flag is drawn at the 20 by 13.75 aspect ratio; playerFlag is used directly as
 			// index into flagIcon, so it must stay below its length.
-			GUI.DrawTexture(new Rect(zFlag+zTextBreite+z16,zHeadline.y+z8,20f*zoom,13.75f*zoom), flagIcon[playerFlag]);
+			GUI.DrawTexture(new Rect(zTextX+zTextBreite+z16,zHeadline.y+z8,20f*zoom,13.75f*zoom), flagIcon[playerFlag]);
 		}
 		
 		for (int all = 0; all < 5; all++)
@@ -600,7 +600,7 @@ public partial class MainMenu : MonoBehaviour {
 			}
 		} else {
 			GUI.Box(new Rect(frame.x+z16, frame.y+12f*zoom, z128+z32, z32+z8), string.Empty);
-			GUI.DrawTexture(new Rect(frame.x+z64+z16, frame.y+16f*zoom,28f*zoom,28f*zoom), lockSmall);
+			GUI.DrawTexture(new Rect(frame.x+z64+z16, frame.y+z16,28f*zoom,28f*zoom), lockSmall);
 			if(center == true) {
 				GuiScrollButton(frame);
 			}
