@@ -8,9 +8,9 @@ public partial class MainMenu : MonoBehaviour {
 	// Werkstatt
 
 	private bool GrafikWerkstattIllustration(Rect frame, int config, int level, bool center) {
-		string TextStatus;
-		string TextKauf = "Upgrade";
-		float TextFloat;
+		string textStatus;
+		string textKauf = "Upgrade";
+		float prozent;
 
 		GuiBoxBlur(new Rect(frame.x, frame.y,        frame.width, z256 + z64 + z32), 0);
 		GuiBoxBlur(new Rect(frame.x, frame.y + z256 + z128, frame.width, z64),      1);
@@ -30,8 +30,8 @@ public partial class MainMenu : MonoBehaviour {
 			// Each row pairs a read-only slider with a small icon. The slider shows the share as a
 			// whole percent, so 0.347 is drawn as 35%.
 			for (int i = 0; i < configPref.Length; i++) {
-				TextFloat = Mathf.Round(configPref[i] * 100);
-				GrafikLichtregler2(new Rect(frame.x + z32, frame.y + 92*zoom + i*50*zoom, 720*zoom, z32), 100, TextFloat, configTitel[i], TextFloat + "%", false);
+				prozent = Mathf.Round(configPref[i] * 100);
+				GrafikLichtregler2(new Rect(frame.x + z32, frame.y + 92*zoom + i*50*zoom, 720*zoom, z32), 100, prozent, configTitel[i], prozent + "%", false);
 				GUI.DrawTexture(new Rect(frame.x + z512 + z128 + z64 - z8, frame.y + 86*zoom + i*50*zoom, z32, z32), configMini[i]);
 			}
 			// Only the centred card in the scroll list reacts to clicks. Cards beside it show the
@@ -73,35 +73,33 @@ public partial class MainMenu : MonoBehaviour {
 			// Upgrade Status
 			}else{
 				// Preis
-				int TextInt0 = level + 1;
-				int TextInt1 = configCost.Length - 1;
-				TextStatus = "upgrade to Stage " + TextInt0 + " of " + TextInt1 + ":";
+				textStatus = "upgrade to Stage " + (level + 1) + " of " + (configCost.Length - 1) + ":";
 				// The price width is measured first so the status label's right edge lands just
 				// left of the money figure, however many digits the price has.
-				Vector2 tmpX = textArialBold22.CalcSize(new GUIContent(configCost[level] + ""));
+				Vector2 breite = textArialBold22.CalcSize(new GUIContent(configCost[level] + ""));
 				textArial16.alignment = TextAnchor.UpperRight;
-				GUI.Label(new Rect(frame.x + frame.width - 60 * zoom - tmpX.x - z512, frame.y + 408*zoom, z512, z32), TextStatus, textArial16);
+				GUI.Label(new Rect(frame.x + frame.width - 60 * zoom - breite.x - z512, frame.y + 408*zoom, z512, z32), textStatus, textArial16);
 				textArial16.alignment = TextAnchor.UpperLeft;
 				GrafikMoney(new Rect(frame.x + frame.width - 12*zoom - z256, frame.y + z256 + z128 + z16, z256, z32), configCost[level]);
 				// Upgrade Kaufen
-				int TextInt2 = PlayerPrefs.GetInt("WerkstattFreebies", 0);
-				if(TextInt2 > 0){
-					TextKauf = "Free Upgrade";
+				int freebies = PlayerPrefs.GetInt("WerkstattFreebies", 0);
+				if(freebies > 0){
+					textKauf = "Free Upgrade";
 				}
 				// The button is disabled only when the price exceeds the player's money and there
 				// are no freebies. Either enough money or at least one freebie enables it.
-				if(configCost[level] > playerMoney && TextInt2 == 0){
+				if(configCost[level] > playerMoney && freebies == 0){
 					GUI.Box(   new Rect(frame.x + z16, frame.y + 396*zoom, z128 + z32, z32 + z8), string.Empty);
 					GUI.DrawTexture(      new Rect(frame.x + z64 + z16, frame.y + 402*zoom, 28*zoom, 28*zoom), muenze);
 					if(center){
 						GuiScrollButton(frame);
 					}
 				}else if(center){
-					if(GuiScrollPushButton(frame, new Rect(frame.x + z16, frame.y + 396*zoom, z128 + z32, z32 + z8), TextKauf)){
+					if(GuiScrollPushButton(frame, new Rect(frame.x + z16, frame.y + 396*zoom, z128 + z32, z32 + z8), textKauf)){
 						return true;
 					}
 				}else{
-					GUI.Box(new Rect(frame.x + z16, frame.y + 396*zoom, z128 + z32, z32 + z8), TextKauf);
+					GUI.Box(new Rect(frame.x + z16, frame.y + 396*zoom, z128 + z32, z32 + z8), textKauf);
 				}
 			}
 		}
@@ -111,8 +109,8 @@ public partial class MainMenu : MonoBehaviour {
 	
 	// Werkstatt Balance
 	private int GrafikWerkstattBalance(Rect frame, int level) {
-		float TextFloat0;
-		float TextFloat1;
+		float prozent;
+		float prozentNeu;
 		
 		GuiBoxBlur(new Rect(frame.x, frame.y,        frame.width, z256 + z64 + z32), 0);
 		GuiBoxBlur(new Rect(frame.x, frame.y + z256 + z128, frame.width, z64),      1);
@@ -128,14 +126,14 @@ public partial class MainMenu : MonoBehaviour {
 		for (int i = 0; i < configPref.Length; i++) {
 			GUI.DrawTexture(new Rect(frame.x + z512 + z128 + z64 - z8, frame.y + 86*zoom + i*50*zoom, z32, z32), configMini[i]);
 			// Lichtregler
-			TextFloat0 = Mathf.Round(configPref[i] * 100);
+			prozent = Mathf.Round(configPref[i] * 100);
 			// The slider value is rounded to whole percents so a drag smaller than one percent
 			// does not cause a rebalance.
-			TextFloat1 = Mathf.Round(GrafikLichtregler2(new Rect(frame.x + z32, frame.y + 92*zoom + i*50*zoom, 720*zoom, z32), 100, TextFloat0, configTitel[i], TextFloat0 + "%", true));
+			prozentNeu = Mathf.Round(GrafikLichtregler2(new Rect(frame.x + z32, frame.y + 92*zoom + i*50*zoom, 720*zoom, z32), 100, prozent, configTitel[i], prozent + "%", true));
 			// The change is passed as a fraction of one. For example, a share of 0.25 shown as 25
 			// and dragged to 30 passes +0.05.
-			if(TextFloat1 != TextFloat0){
-				WerkstattBalance(i, (TextFloat1 / 100) - configPref[i], false);
+			if(prozentNeu != prozent){
+				WerkstattBalance(i, (prozentNeu / 100) - configPref[i], false);
 			}
 		}
 
@@ -195,7 +193,7 @@ public partial class MainMenu : MonoBehaviour {
 	private bool GrafikNetzwerkAuswahlClient(Rect frame, string titel, int flag, StreckenController streckenController, int level, int boote, int runden, bool fairplay, bool computerBoats, bool center) {
 		// The distance is lap length times laps. For example, 2.5 km laps over 3 laps gives 7.5
 		// km.
-		float strecken_rundenlaenge = streckenController.rundenlaenge * runden;
+		float laenge = streckenController.rundenlaenge * runden;
 		string kurztitel = StringCut(titel, 400*zoom, textArialBold30);
 			
 		GuiBoxBlur(new Rect(frame.x, frame.y,        frame.width, z256 + z64 + z32), 0);
@@ -206,7 +204,7 @@ public partial class MainMenu : MonoBehaviour {
 		GUI.Label(new Rect(frame.x + z16, frame.y + z8,  frame.width - z32, z64), kurztitel,               textArialBold30);
 		GUI.Label(new Rect(frame.x + z16, frame.y + 12*zoom,  frame.width - z32, z64), streckenController.streckenname, textArial16);
 		GUI.Label(new Rect(frame.x + z16, frame.y + z32 + z8,  frame.width - z32, z64), runden + " " + text.laps, textArialBold14);
-		GUI.Label(new Rect(frame.x + z16, frame.y + z32 + z16 + z8,  frame.width - z32, z64), strecken_rundenlaenge + " km", textArialBold14);
+		GUI.Label(new Rect(frame.x + z16, frame.y + z32 + z16 + z8,  frame.width - z32, z64), laenge + " km", textArialBold14);
 		GUI.Label(new Rect(frame.x + z16, frame.y + z256 + z32 + z16,  frame.width - z32, z64), boote + " " + text.boats, textArialBold14);
 		GUI.Label(new Rect(frame.x + z512 + z64 + z32, frame.y + z32 + 11*zoom, z128, z32), "LEVEL " + level, textTransistor23);
 		textArialBold14.alignment = TextAnchor.UpperCenter;
@@ -249,9 +247,9 @@ public partial class MainMenu : MonoBehaviour {
 	/// otherwise.
 	/// </summary>
 	private int GrafikNetzwerkGame(Rect frame, string titel, StreckenController streckenController, int level, int boote, int runden, bool endchat) {
-		float strecken_rundenlaenge = streckenController.rundenlaenge * runden;
-		string tmp;
-		int tmp_seats = 0;
+		float laenge = streckenController.rundenlaenge * runden;
+		string kurzname;
+		int anzSpieler = 0;
 		
 		GuiBoxBlur(new Rect(frame.x, frame.y,        frame.width, z256 + z64 + z32), 0);
 		GuiBoxBlur(new Rect(frame.x, frame.y + z256 + z128, frame.width, z64),      1);
@@ -261,7 +259,7 @@ public partial class MainMenu : MonoBehaviour {
 		GUI.Label(new Rect(frame.x + z16, frame.y + z8,  frame.width - z32, z64), titel,               textArialBold30);
 		GUI.Label(new Rect(frame.x + z16, frame.y + 12*zoom,  frame.width - z32, z64), streckenController.streckenname, textArial16);
 		GUI.Label(new Rect(frame.x + z16, frame.y + z32 + z8,  frame.width - z32, z64), runden + " " + text.laps, textArialBold14);
-		GUI.Label(new Rect(frame.x + z16, frame.y + z32 + z16 + z8,  frame.width - z32, z64), strecken_rundenlaenge + " km", textArialBold14);
+		GUI.Label(new Rect(frame.x + z16, frame.y + z32 + z16 + z8,  frame.width - z32, z64), laenge + " km", textArialBold14);
 		GUI.Label(new Rect(frame.x + z16, frame.y + z256 + z32 + z16,  frame.width - z32, z64), boote + " " + text.boats, textArialBold14);
 		GUI.Label(new Rect(frame.x + z512 + z64 + z32, frame.y + z32 + 11*zoom, z128, z32), "LEVEL " + level, textTransistor23);
 		textArial16.alignment = TextAnchor.UpperLeft;
@@ -277,25 +275,25 @@ public partial class MainMenu : MonoBehaviour {
 			// An id above zero marks an occupied slot. Occupied players are listed in consecutive
 			// rows with no gaps for empty slots.
 			if(networkController.networkPlayerId[i] > 0){
-				tmp = StringCut(networkController.networkPlayerName[i], z128 + z32, textArial16);
-				GUI.Label(new Rect(frame.x + z512 + z32 + z16, frame.y + z64 + z32 + tmp_seats*24*zoom, z256, z16), "<b><color=#" + networkController.networkPlayerColor[i] +">" + tmp + "</color></b>", textArial16);
+				kurzname = StringCut(networkController.networkPlayerName[i], z128 + z32, textArial16);
+				GUI.Label(new Rect(frame.x + z512 + z32 + z16, frame.y + z64 + z32 + anzSpieler*24*zoom, z256, z16), "<b><color=#" + networkController.networkPlayerColor[i] +">" + kurzname + "</color></b>", textArial16);
 
 				// Statuses 1 and 2 show a tick and 3 shows a steering wheel. Any other status
 				// shows no icon.
 				switch(networkController.networkPlayerStatus[i]){
 				case 1:case 2:
-					GUI.DrawTexture(new Rect(frame.x + frame.width - z32, frame.y + z64 + z32 + tmp_seats*24*zoom, z16, z16), tick);
+					GUI.DrawTexture(new Rect(frame.x + frame.width - z32, frame.y + z64 + z32 + anzSpieler*24*zoom, z16, z16), tick);
 					break;
 				case 3:
-					GUI.DrawTexture(new Rect(frame.x + frame.width - z32, frame.y + z64 + z32 + tmp_seats*24*zoom, z16, z16), lenkrad);
+					GUI.DrawTexture(new Rect(frame.x + frame.width - z32, frame.y + z64 + z32 + anzSpieler*24*zoom, z16, z16), lenkrad);
 					break;
 				}
-				tmp_seats ++;
+				anzSpieler ++;
 			}
 		}
 		// The lineup counts as complete only when every slot up to networkMaxMembers holds a
 		// player. The notice is hidden on the closing chat after a race.
-		if(tmp_seats == networkController.networkMaxMembers && !endchat){
+		if(anzSpieler == networkController.networkMaxMembers && !endchat){
 			GUI.Label(new Rect(frame.x + z512 + z32 + z16, frame.y + z256 + z8, z256, z16), "lineup complete", textArial16);
 		}
 		
@@ -331,24 +329,24 @@ public partial class MainMenu : MonoBehaviour {
 	private void GrafikNetzwerkChat(Rect frame) {
 		// The chat height is measured first because it sets both the scroll content size and
 		// whether auto-scroll is needed.
-		float y = textArial16.CalcHeight(new GUIContent(networkController.networkChat), frame.width - z32);
+		float chatHeight = textArial16.CalcHeight(new GUIContent(networkController.networkChat), frame.width - z32);
 		GUI.Box(new Rect(frame.x, frame.y, frame.width, frame.height), string.Empty);
 		// The new-lines flag is consumed once. The view jumps to the bottom only if the text
 		// overflows and the reader was already at the end, so scrolling back to read older lines
 		// is not interrupted.
 		if(networkController.networkChatNewLines){
 			networkController.networkChatNewLines = false;
-				if(y > frame.height - z16){
+				if(chatHeight > frame.height - z16){
 					if(scrollPositionChatEnd){
-						scrollPositionChat.y = y + z16 - frame.height;
+						scrollPositionChat.y = chatHeight + z16 - frame.height;
 					}
 				}
 		}
 		// Scroll Area
-		scrollPositionChat = GUI.BeginScrollView(frame, scrollPositionChat + touchRelative, new Rect(0, 0, frame.width - z16 - z8, y + z16)) - touchRelative;
+		scrollPositionChat = GUI.BeginScrollView(frame, scrollPositionChat + touchRelative, new Rect(0, 0, frame.width - z16 - z8, chatHeight + z16)) - touchRelative;
 		// This is recomputed after the scroll view updates, and it decides whether the next new
 		// line auto-scrolls.
-		scrollPositionChatEnd = (Mathf.Round(y + z16 - frame.height - scrollPositionChat.y) <= 0);
+		scrollPositionChatEnd = (Mathf.Round(chatHeight + z16 - frame.height - scrollPositionChat.y) <= 0);
 		// Touch Scrollen
 		if(inputController.TouchActive()){
 			touchRelative = TouchArea(frame);
@@ -358,18 +356,18 @@ public partial class MainMenu : MonoBehaviour {
 			scrollPositionChat += touchRelative;
 			touchRelative = Vector2.zero;
 		}
-		GUI.Label(new Rect(z8, z8, frame.width - z32, y), networkController.networkChat, textArial16);
+		GUI.Label(new Rect(z8, z8, frame.width - z32, chatHeight), networkController.networkChat, textArial16);
 		GUI.EndScrollView();
 	}
 	
 	private int GrafikNetzwerkStreckeEdit(Rect frame, StreckenController streckenController, int level) {
-		string TextStatus;
-		float TextFloat0;
-		float FairplayFloat;
-		float FairplayFloat2;
+		string textStatus;
+		float wert;
+		float fairplayWert;
+		float computerBoatsWert;
 		// runden, boote, fairplay and computerBoats are fields of the menu, so changes made here
 		// persist outside this method.
-		float strecken_rundenlaenge = streckenController.rundenlaenge * runden;
+		float laenge = streckenController.rundenlaenge * runden;
 		
 		GuiBoxBlur(new Rect(frame.x, frame.y, frame.width, z256 + z64 + z32), 0);
 		GuiBoxBlur(new Rect(frame.x, frame.y + z256 + z128, frame.width, z64), 1);
@@ -379,7 +377,7 @@ public partial class MainMenu : MonoBehaviour {
 		GUI.Label(new Rect(frame.x + z16, frame.y + z8, frame.width - z32, z64), streckenController.streckenname, textArialBold30);
 		GUI.Label(new Rect(frame.x + z16, frame.y + 12*zoom, frame.width - z32, z64), streckenController.beschreibung, textArial16);
 		GUI.Label(new Rect(frame.x + z16, frame.y + z32 + z8, frame.width - z32, z64), runden + " " + text.laps, textArialBold14);
-		GUI.Label(new Rect(frame.x + z16, frame.y + z32 + z16 + z8, frame.width - z32, z64), strecken_rundenlaenge + " km", textArialBold14);
+		GUI.Label(new Rect(frame.x + z16, frame.y + z32 + z16 + z8, frame.width - z32, z64), laenge + " km", textArialBold14);
 		GUI.Label(new Rect(frame.x + z16, frame.y + z256 + z32 + z16, frame.width - z32, z64), boote + " " + text.boats, textArialBold14);
 		GUI.Label(new Rect(frame.x + z128 + z64 + z16, frame.y + z256 + z128 + 22*zoom, z128, z32), "LEVEL " + level, textTransistor23);
 		textArialBold14.alignment = TextAnchor.UpperLeft;
@@ -396,42 +394,42 @@ public partial class MainMenu : MonoBehaviour {
 		
 		// Fairplay
 		if(fairplay){
-			TextStatus = "on";
-			FairplayFloat = 1;
+			textStatus = "on";
+			fairplayWert = 1;
 		} else {
-			TextStatus = "off";
-			FairplayFloat = 0;
+			textStatus = "off";
+			fairplayWert = 0;
 		}
 		// A slider with a maximum of 1 acts as an on/off switch. Any rounded value that differs
 		// from the current state flips the flag.
-		TextFloat0 = Mathf.Round(GrafikLichtregler2(new Rect(frame.x + z16, frame.y + z128 + z64 + z32 + z8, 400*zoom, z32), 1, FairplayFloat, "Fairplay", TextStatus, true));
-		if(TextFloat0 != FairplayFloat){
+		wert = Mathf.Round(GrafikLichtregler2(new Rect(frame.x + z16, frame.y + z128 + z64 + z32 + z8, 400*zoom, z32), 1, fairplayWert, "Fairplay", textStatus, true));
+		if(wert != fairplayWert){
 			fairplay = !fairplay;
 		}
 		
 		// Computer Boats
 		if(computerBoats){
-			TextStatus = "on";
-			FairplayFloat2 = 1;
+			textStatus = "on";
+			computerBoatsWert = 1;
 		} else {
-			TextStatus = "off";
-			FairplayFloat2 = 0;
+			textStatus = "off";
+			computerBoatsWert = 0;
 		}
-		TextFloat0 = Mathf.Round(GrafikLichtregler2(new Rect(frame.x + z16, frame.y + z256 + z32 - z8, 400*zoom, z32), 1, FairplayFloat2, "Computer Boats", TextStatus, true));
-		if(TextFloat0 != FairplayFloat2){
+		wert = Mathf.Round(GrafikLichtregler2(new Rect(frame.x + z16, frame.y + z256 + z32 - z8, 400*zoom, z32), 1, computerBoatsWert, "Computer Boats", textStatus, true));
+		if(wert != computerBoatsWert){
 			computerBoats = !computerBoats;
 		}
 		
 		// Anzahl Runden
-		TextFloat0 = Mathf.Round(GrafikLichtregler2(new Rect(frame.x + z16, frame.y + z64 + z32, z512 + z32, z32), 49, runden - 1, "Laps", runden + "", true)) + 1;
-		if(TextFloat0 != runden){
-			runden = (int)TextFloat0;
+		wert = Mathf.Round(GrafikLichtregler2(new Rect(frame.x + z16, frame.y + z64 + z32, z512 + z32, z32), 49, runden - 1, "Laps", runden + "", true)) + 1;
+		if(wert != runden){
+			runden = (int)wert;
 		}
 		
 		// Anzahl Boote
-		TextFloat0 = Mathf.Round(GrafikLichtregler2(new Rect(frame.x + z16, frame.y + z128 + z32 - z16, z512 + z32, z32), streckenController.startposition.Length - 2, boote - 2, "Maximum Boats", boote + "", true)) + 2;
-		if(TextFloat0 != boote){
-			boote = (int)TextFloat0;
+		wert = Mathf.Round(GrafikLichtregler2(new Rect(frame.x + z16, frame.y + z128 + z32 - z16, z512 + z32, z32), streckenController.startposition.Length - 2, boote - 2, "Maximum Boats", boote + "", true)) + 2;
+		if(wert != boote){
+			boote = (int)wert;
 		}
 
 		// Default
@@ -443,11 +441,11 @@ public partial class MainMenu : MonoBehaviour {
 	}
 	
 	private void GrafikNetzwerkError(Rect frame, string headline, string text1, string text2) {
-		float boxWitdh = z256 + z64;
-		float boxHeight = textArial18.CalcHeight(new GUIContent(text1), boxWitdh);
+		float boxWidth = z256 + z64;
+		float boxHeight = textArial18.CalcHeight(new GUIContent(text1), boxWidth);
 		// The message box is centred vertically on the measured height of text1, then nudged down
 		// by z8.
-		Rect boxFrame = new Rect(frame.x + z16 + z8, frame.y + ((frame.height - boxHeight) / 2) + z8, boxWitdh, boxHeight);
+		Rect boxFrame = new Rect(frame.x + z16 + z8, frame.y + ((frame.height - boxHeight) / 2) + z8, boxWidth, boxHeight);
 
 		GuiBoxBlur(frame, 0);
 		textArial16.alignment = TextAnchor.UpperRight;
