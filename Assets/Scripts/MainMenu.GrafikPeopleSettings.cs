@@ -9,7 +9,7 @@ public partial class MainMenu : MonoBehaviour {
 	/// its Edit button is pressed.
 	/// </summary>
 	private bool GrafikPeopleAuswahl(Rect frame, UserProfile user, bool center) { // Grafik für Profil Liste im Menü Einstellungen
-		Rect J;
+		Rect greenLED;
 		// The name is cut to fit 400 scaled pixels; the same cut string is measured below to place
 		// the flag.
 		string name = StringCut(user.name, 400*zoom, textArialBold30);		// Name wird auf größe geprüft
@@ -41,12 +41,12 @@ public partial class MainMenu : MonoBehaviour {
 		textArialBold18.alignment = TextAnchor.UpperLeft;															// zurücksetzen, bzw. left anchor
 		// Five LEDs; the first sublevel of them are lit, e.g. sublevel 3 lights three.
 		for(int i=0; i<5; i++) {																// LED's für das momentante sublevel
-			J = new Rect(frame.x+z512+z32+i*20*zoom, frame.y+20*zoom, z16, z8); 				// die einzelne position und größe
+			greenLED = new Rect(frame.x+z512+z32+i*20*zoom, frame.y+20*zoom, z16, z8); 				// die einzelne position und größe
 			if(user.sublevel>i) {																// wenn subllevel größer wie "i" ist, sollen die LED's leuchten
-				GUI.DrawTexture(J, greenLEDon); 												// LED's leuchten
+				GUI.DrawTexture(greenLED, greenLEDon); 												// LED's leuchten
 				}
 			else {																				// ansonsten
-				GUI.DrawTexture(J, greenLEDoff); 												// LED's sind aus
+				GUI.DrawTexture(greenLED, greenLEDoff); 												// LED's sind aus
 				}
 			}
 		// textureIndex selects both the picture and the number digit, so profilbild and
@@ -80,7 +80,7 @@ public partial class MainMenu : MonoBehaviour {
 	/// Draws the profile edit page. Returns 1 for Activate, 2 for Delete, 0 otherwise.
 	/// </summary>
 	private int GrafikPeopleData(Rect frame, UserProfile user) {			// Profil-Detail-Seite des Spielers
-		Rect J;
+		Rect greenLED;
 		string name = StringCut(user.name, 400*zoom, textArialBold30);									// Name des Spielers
 		//Header-Auswahl erstellen
 		GuiBoxBlur(new Rect(frame.x, frame.y, frame.width, z256+z64+z32), 0);							// Hintergrund Unten
@@ -103,12 +103,12 @@ public partial class MainMenu : MonoBehaviour {
 		GUI.DrawTexture(new Rect(frame.x+z512+z64+z32-30*zoom, frame.y+z64-12*zoom, 17*zoom, 17*zoom), muenze);							// Münze
 		textArialBold18.alignment = TextAnchor.UpperLeft;																// zurücksetzen, bzw. left anchor
 		for(int i=0; i<5; i++) {																// LED's für das momentante sublevel
-			J = new Rect(frame.x+z512+z32+i*20*zoom, frame.y+20*zoom, z16, z8);
+			greenLED = new Rect(frame.x+z512+z32+i*20*zoom, frame.y+20*zoom, z16, z8);
 			if(user.sublevel>i) {
-				GUI.DrawTexture(J, greenLEDon);
+				GUI.DrawTexture(greenLED, greenLEDon);
 				}
 			else {
-				GUI.DrawTexture(J, greenLEDoff);
+				GUI.DrawTexture(greenLED, greenLEDoff);
 				}
 			}
 		GUI.DrawTexture(new Rect(frame.x+z512-z16-z8, frame.y+z128-z16-z8, z256, z256-z32), profilbild[user.textureIndex]);			// Profilbild
@@ -191,11 +191,11 @@ public partial class MainMenu : MonoBehaviour {
 				textArial16.alignment = TextAnchor.UpperLeft;																		// zurücksetzen, bzw. left anchor  
 				Resolution[] resolutions = Screen.resolutions;					// Auflösungsvariabel
 				int changeReso = 0;												// änderungsvariabel für die Auflösung
-				for (int i2 = 0; i2 < resolutions.Length; i2++) {				// Auflösungscheck
+				for (int i = 0; i < resolutions.Length; i++) {				// Auflösungscheck
 					// Keeps the last entry matching the stored width and height. If none matches,
 					// index 0 stays selected, so the first listed resolution is shown.
-					if (changeResolutionWidth == (resolutions[i2].width) && changeResolutionHeight == (resolutions[i2].height)) {	// wenn Auflösung != gleich der Variabel wird aktuelle Auflösung gesetzt
-						changeReso = i2;
+					if (changeResolutionWidth == (resolutions[i].width) && changeResolutionHeight == (resolutions[i].height)) {	// wenn Auflösung != gleich der Variabel wird aktuelle Auflösung gesetzt
+						changeReso = i;
 						}
 					}
 				string changeResolution;
