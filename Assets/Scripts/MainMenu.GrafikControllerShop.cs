@@ -18,27 +18,27 @@ public partial class MainMenu : MonoBehaviour {
 
 		// Sensitivity is stored as a factor with default 1 and shown as a percentage, so 1 becomes
 		// 100.
-		float value1 = (PlayerPrefs.GetFloat("TouchSensitivity", 1)*100);
+		float touchSensitivity = (PlayerPrefs.GetFloat("TouchSensitivity", 1)*100);
 		// The slider runs 0..100 and is offset by 50, so stored sensitivity spans 0.5..1.5; e.g. a
 		// stored 1.2 shows as 120% and sits at slider position 70.
-		value = Mathf.Round(GrafikLichtregler(new Rect(frame.x+z16+z8, frame.y+72*zoom, 480*zoom, z64), 100, value1-50, "Touch Sensitivity", value1.ToString()+"%", true)+50);
+		value = Mathf.Round(GrafikLichtregler(new Rect(frame.x+z16+z8, frame.y+72*zoom, 480*zoom, z64), 100, touchSensitivity-50, "Touch Sensitivity", touchSensitivity.ToString()+"%", true)+50);
 		// Writing only on change avoids touching PlayerPrefs every OnGUI pass, since this runs
 		// several times per frame.
-		if(value != value1)
+		if(value != touchSensitivity)
 		{
 			PlayerPrefs.SetFloat("TouchSensitivity", value / 100);
 		}
-		float value2 = (PlayerPrefs.GetFloat("GyroSensitivity", 1)*100);
-		value = Mathf.Round(GrafikLichtregler(new Rect(frame.x+z16+z8, frame.y+140*zoom, 480*zoom, z64), 100, value2-50, "Turn Sensitivity", value2.ToString()+"%", true) +50);
-		if (value != value2)
+		float gyroSensitivity = (PlayerPrefs.GetFloat("GyroSensitivity", 1)*100);
+		value = Mathf.Round(GrafikLichtregler(new Rect(frame.x+z16+z8, frame.y+140*zoom, 480*zoom, z64), 100, gyroSensitivity-50, "Turn Sensitivity", gyroSensitivity.ToString()+"%", true) +50);
+		if (value != gyroSensitivity)
 		{
 			PlayerPrefs.SetFloat("GyroSensitivity", value /100);
 		}
 
 		// Any value above zero counts as tilt steering; the slider range of 1 limits it to 0
 		// (touch) or 1 (turn).
-		int value3 = PlayerPrefs.GetInt("GyroTouchMode", 1);
-		if (value3 > 0)
+		int gyroTouchMode = PlayerPrefs.GetInt("GyroTouchMode", 1);
+		if (gyroTouchMode > 0)
 		{
 			handling = "turn";
 			GUI.DrawTexture(new Rect(frame.x+frame.width-z256-z16, frame.y+z64-z8,z256, z128), mobileTurn);
@@ -50,15 +50,15 @@ public partial class MainMenu : MonoBehaviour {
 		}
 		// Rounding the 0..1 slider output snaps it to one of the two modes before the int cast
 		// below.
-		value = Mathf.Round(GrafikLichtregler(new Rect(frame.x+z16+z8, frame.y+208*zoom, 224*zoom, z64), 1, value3, "Steer Handling", handling, true));
-		if (value != value3)
+		value = Mathf.Round(GrafikLichtregler(new Rect(frame.x+z16+z8, frame.y+208*zoom, 224*zoom, z64), 1, gyroTouchMode, "Steer Handling", handling, true));
+		if (value != gyroTouchMode)
 		{
 			PlayerPrefs.SetInt("GyroTouchMode", (int)value);
 		}
 		
 		// Any value above zero puts the throttle on the right; default is right.
-		int value4 = PlayerPrefs.GetInt("TouchSide", 1);
-		if (value4 > 0)
+		int touchSide = PlayerPrefs.GetInt("TouchSide", 1);
+		if (touchSide > 0)
 		{
 			motor = "right";
 			GUI.DrawTexture(new Rect(frame.x+frame.width-z256-z16, frame.y+z128+z64+z8,z256, z128), mobileMotorRight);
@@ -68,8 +68,8 @@ public partial class MainMenu : MonoBehaviour {
 			motor = "left";
 			GUI.DrawTexture(new Rect(frame.x+frame.width-z256-z16, frame.y+z128+z64+z8,z256, z128), mobileMotorLeft);
 		}
-		value = Mathf.Round(GrafikLichtregler(new Rect(frame.x+z16+z8, frame.y+276*zoom, 224*zoom, z64), 1, value4, "Motor Handling", motor, true));
-		if (value != value4)
+		value = Mathf.Round(GrafikLichtregler(new Rect(frame.x+z16+z8, frame.y+276*zoom, 224*zoom, z64), 1, touchSide, "Motor Handling", motor, true));
+		if (value != touchSide)
 		{
 			PlayerPrefs.SetInt("TouchSide", (int)value);
 		}
@@ -168,7 +168,7 @@ public partial class MainMenu : MonoBehaviour {
 		// Positions are in pixels of a 256-high gamepad image and scaled to the frame; with a
 		// 128-high frame ratio is 0.5 and an arrow at 58 lands at 29.
 		float ratio = frame.height/256f;
-		float edit = 32*ratio;
+		float pfeil = 32*ratio;
 		float dot = 24*ratio;
 		editText = string.Empty;
 		
@@ -185,13 +185,13 @@ public partial class MainMenu : MonoBehaviour {
 				{
 					text="left stick: LEFT";
 					editText = "steer left";
-					GUI.DrawTexture(new Rect(frame.x+31*ratio, frame.y+53*ratio, edit, edit),pfeilLinks);
+					GUI.DrawTexture(new Rect(frame.x+31*ratio, frame.y+53*ratio, pfeil, pfeil),pfeilLinks);
 				}
 				else
 				{
 					text="left stick: RIGHT";
 					editText = "steer right";
-					GUI.DrawTexture(new Rect(frame.x+85*ratio, frame.y+53*ratio, edit, edit),pfeilRechts);
+					GUI.DrawTexture(new Rect(frame.x+85*ratio, frame.y+53*ratio, pfeil, pfeil),pfeilRechts);
 				}
 				break;
 			case 1:
@@ -199,13 +199,13 @@ public partial class MainMenu : MonoBehaviour {
 				{
 					text="left stick: UP";
 					editText = "power forward";
-					GUI.DrawTexture(new Rect(frame.x+58*ratio, frame.y+26*ratio, edit, edit),pfeilOben);
+					GUI.DrawTexture(new Rect(frame.x+58*ratio, frame.y+26*ratio, pfeil, pfeil),pfeilOben);
 				}
 				else
 				{
 					text="left stick: DOWN";
 					editText = "power backward";
-					GUI.DrawTexture(new Rect(frame.x+58*ratio, frame.y+80*ratio, edit, edit),pfeilUnten);
+					GUI.DrawTexture(new Rect(frame.x+58*ratio, frame.y+80*ratio, pfeil, pfeil),pfeilUnten);
 				}
 				break;
 			case 2:
@@ -213,13 +213,13 @@ public partial class MainMenu : MonoBehaviour {
 				{
 					text="right stick: LEFT";
 					editText = "steer left";
-					GUI.DrawTexture(new Rect(frame.x+196*ratio, frame.y+126*ratio, edit, edit),pfeilLinks);
+					GUI.DrawTexture(new Rect(frame.x+196*ratio, frame.y+126*ratio, pfeil, pfeil),pfeilLinks);
 				}
 				else
 				{
 					text="right stick: RIGHT";
 					editText = "steer right";
-					GUI.DrawTexture(new Rect(frame.x+250*ratio, frame.y+126*ratio, edit, edit),pfeilRechts);
+					GUI.DrawTexture(new Rect(frame.x+250*ratio, frame.y+126*ratio, pfeil, pfeil),pfeilRechts);
 				}
 				break;
 			case 3:
@@ -227,13 +227,13 @@ public partial class MainMenu : MonoBehaviour {
 				{
 					text="right stick: UP";
 					editText = "power forward";
-					GUI.DrawTexture(new Rect(frame.x+223*ratio, frame.y+99*ratio, edit, edit),pfeilOben);
+					GUI.DrawTexture(new Rect(frame.x+223*ratio, frame.y+99*ratio, pfeil, pfeil),pfeilOben);
 				}
 				else
 				{
 					text="right stick: DOWN";
 					editText = "power backward";
-					GUI.DrawTexture(new Rect(frame.x+223*ratio, frame.y+153*ratio, edit, edit),pfeilUnten);
+					GUI.DrawTexture(new Rect(frame.x+223*ratio, frame.y+153*ratio, pfeil, pfeil),pfeilUnten);
 				}
 				break;
 			case 4:
@@ -280,12 +280,12 @@ public partial class MainMenu : MonoBehaviour {
 				text = "left fire button";
 				editText = "power forward";
 				// The fire button arrows sit above the frame, one arrow height up.
-				GUI.DrawTexture(new Rect(frame.x+76*ratio, frame.y-edit, edit, edit),pfeilUnten);
+				GUI.DrawTexture(new Rect(frame.x+76*ratio, frame.y-pfeil, pfeil, pfeil),pfeilUnten);
 				break;
 			case 12:
 				text = "right fire button";
 				editText = "power backward";
-				GUI.DrawTexture(new Rect(frame.x+264*ratio, frame.y-edit, edit, edit),pfeilUnten);
+				GUI.DrawTexture(new Rect(frame.x+264*ratio, frame.y-pfeil, pfeil, pfeil),pfeilUnten);
 				break;
 			case 13:
 				text = "select button";
