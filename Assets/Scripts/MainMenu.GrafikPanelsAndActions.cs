@@ -343,7 +343,7 @@ public partial class MainMenu : MonoBehaviour {
 			return GuiHorizontalSlider(new Rect(frame.x+188*zoom,frame.y,frame.width-336*zoom,24*zoom),anteil,0,gesamt);
 		}
 		else {
-			GrafikLichtbalken(new Rect(frame.x+188*zoom,frame.y+8*zoom,frame.width-336*zoom,z8),gesamt,anteil);
+			GrafikLichtbalken(new Rect(frame.x+188*zoom,frame.y+z8,frame.width-336*zoom,z8),gesamt,anteil);
 			return 0;
 		}
 	}
@@ -421,8 +421,8 @@ public partial class MainMenu : MonoBehaviour {
 			configPref[nr]=configPref[nr]+WerkstattConfigSplit(nr,-value);
 		}
 
-		UserProfile userTemp=new UserProfile(0);
-		userTemp.SaveConfiguration(configPref);
+		UserProfile user=new UserProfile(0);
+		user.SaveConfiguration(configPref);
 	}
 
 
@@ -481,8 +481,8 @@ public partial class MainMenu : MonoBehaviour {
 			configPref[a]=allequal;
 		}
 
-		UserProfile userTemp=new UserProfile(0);
-		userTemp.SaveConfiguration(configPref);
+		UserProfile user=new UserProfile(0);
+		user.SaveConfiguration(configPref);
 	}
 
 
@@ -493,8 +493,8 @@ public partial class MainMenu : MonoBehaviour {
 			configPref[a]=(configLevel[a]-1f)/(max-1f);
 		}
 
-		UserProfile userTemp=new UserProfile(0);
-		userTemp.SaveConfiguration(configPref);
+		UserProfile user=new UserProfile(0);
+		user.SaveConfiguration(configPref);
 	}
 
 
@@ -584,7 +584,7 @@ public partial class MainMenu : MonoBehaviour {
 
 
 	void StreckeRemove() {
-		GameObject objectTemp;
+		GameObject terrain;
 		 
 		GameObject strecke=GameObject.FindWithTag("Strecke");
 		GameObject environment=GameObject.FindWithTag("Environment");
@@ -597,10 +597,10 @@ public partial class MainMenu : MonoBehaviour {
 
 		bool ende=false;
 		do {
-			objectTemp=GameObject.FindWithTag("Terrain");
-			if (objectTemp) {
-				objectTemp.tag="Untagged";
-				Destroy(objectTemp);
+			terrain=GameObject.FindWithTag("Terrain");
+			if (terrain) {
+				terrain.tag="Untagged";
+				Destroy(terrain);
 			}
 			else {
 				ende=true;
@@ -614,8 +614,8 @@ public partial class MainMenu : MonoBehaviour {
 
 
 	void StreckeLoad() {
-		StreckenController streckeTemp=gameController.strecke[strecke].GetComponent<StreckenController>();
-		GameObject prefab=streckeTemp.environment;
+		StreckenController streckenController=gameController.strecke[strecke].GetComponent<StreckenController>();
+		GameObject prefab=streckenController.environment;
 		Instantiate(prefab,Vector3.zero,Quaternion.identity);
 	}
 }
