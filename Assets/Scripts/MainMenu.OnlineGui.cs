@@ -121,10 +121,8 @@ public partial class MainMenu : MonoBehaviour {
 
 	private string TimeToString(float time)
 	{
-		float teiler1 = Mathf.Round(time * 10) / 600;
-		float minute = Mathf.Floor(teiler1);
-		float teiler2 = minute * 60;
-		float sekunde = Mathf.Round(time * 10) / 10 - teiler2;
+		float minute = Mathf.Floor(Mathf.Round(time * 10) / 600);
+		float sekunde = Mathf.Round(time * 10) / 10 - minute * 60;
 		return minute.ToString("00") + ":" + sekunde.ToString("00.0");
 	}
 
