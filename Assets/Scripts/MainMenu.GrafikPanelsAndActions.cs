@@ -586,10 +586,10 @@ public partial class MainMenu : MonoBehaviour {
 	void StreckeRemove() {
 		GameObject terrain;
 		 
-		GameObject strecke=GameObject.FindWithTag("Strecke");
+		GameObject streckeObject=GameObject.FindWithTag("Strecke");
 		GameObject environment=GameObject.FindWithTag("Environment");
-		if (strecke) {
-			Destroy(strecke);
+		if (streckeObject) {
+			Destroy(streckeObject);
 		}
 		if (environment) {
 			Destroy(environment);
