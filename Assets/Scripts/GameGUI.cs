@@ -160,8 +160,8 @@ public class GameGUI : MonoBehaviour
 		
 		// A single uniform scale, the smaller of the width and height ratios against the reference
 		// resolution, keeps the layout inside the screen without stretching it.
-		zoomX = (float)screenWidth / (float)variables.zoomScreenWidth;
-		zoomY = (float)screenHeight / (float)variables.zoomScreenHeight;
+		zoomX = (float)screenWidth / variables.zoomScreenWidth;
+		zoomY = (float)screenHeight / variables.zoomScreenHeight;
 		if (zoomX < zoomY)
 		 zoom = zoomX;
 		else
@@ -466,7 +466,7 @@ public class GameGUI : MonoBehaviour
 		
 		if (gameController.rennenRankingTimeChange)
 		{
-			string textTime = "\n";
+			string textGap = "\n";
 			
 			// Row 0 is the leader and shows no gap, so the loop starts at 1.
 			for (int i = 1; i < gameController.rennenRanking.Length; i++)
@@ -486,12 +486,12 @@ public class GameGUI : MonoBehaviour
 				}
 				
 				if (gameController.rennenRanking[i] == gameController.boatPlayer)
-				 textTime += "<color=lime>" + rankingTimeText[i] + "</color>" + "\n";
+				 textGap += "<color=lime>" + rankingTimeText[i] + "</color>" + "\n";
 				else
-				 textTime += rankingTimeText[i] + "\n";
+				 textGap += rankingTimeText[i] + "\n";
 				gameController.rennenRankingTime[i] = false;
 			}
-			textRankingTime.text = textTime;
+			textRankingTime.text = textGap;
 			gameController.rennenRankingTimeChange = false;
 		}
 		}
