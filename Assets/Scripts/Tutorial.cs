@@ -73,23 +73,23 @@ public TextAsset[] tutorialText;
 void Awake()
 {
 // Init GameController
-GameObject go = GameObject.FindWithTag ("GameController");
-if (go != null)  
-	{ gameController = go.GetComponent<GameController>();}
+GameObject goGameController = GameObject.FindWithTag ("GameController");
+if (goGameController != null)  
+	{ gameController = goGameController.GetComponent<GameController>();}
 if (gameController == null)
     { Debug.Log ("Cannot find 'GameController' script"); }
 
 // Init InputController
-GameObject go2 = GameObject.FindWithTag ("InputController");
-if (go2 != null)  
-	{ inputController = go2.GetComponent<InputController>();}
+GameObject goInputController = GameObject.FindWithTag ("InputController");
+if (goInputController != null)  
+	{ inputController = goInputController.GetComponent<InputController>();}
 if (inputController == null)
     { Debug.Log ("Cannot find 'InputController' script"); }
 
 // Init Variables
-GameObject go3 = GameObject.FindWithTag ("Variables");
-if (go3 != null)  
-	{ variables = go3.GetComponent<Variables>();}
+GameObject goVariables = GameObject.FindWithTag ("Variables");
+if (goVariables != null)  
+	{ variables = goVariables.GetComponent<Variables>();}
 if (variables == null)
     { Debug.Log ("Cannot find 'Variables' script"); }
 
@@ -114,8 +114,8 @@ void InitSize()
 {
 screenWidth = Screen.width;
 screenHeight = Screen.height;
-zoomX = (float)screenWidth / (float)variables.zoomScreenWidth;
-zoomY = (float)screenHeight / (float)variables.zoomScreenHeight;
+zoomX = (float)screenWidth / variables.zoomScreenWidth;
+zoomY = (float)screenHeight / variables.zoomScreenHeight;
 // The smaller axis ratio is used so the layout fits both dimensions. For example, 1920 by 1080
 // against 1280 by 800 gives 1.5 and 1.35, so zoom is 1.35.
 if (zoomX < zoomY) {zoom = zoomX;}
@@ -180,7 +180,7 @@ case 5: TutorialPhysics();break;
 case 6: TutorialRadar();break;
 case 7: TutorialRanking();break;
 case 8: TutorialHighscores();break;
-case 9: TutoralPauseFunction();break;
+case 9: TutorialPauseFunction();break;
 case 10: TutorialBlickrichtung();break;
 case 11: TutorialRennziel();break;
 case 12: TutorialAbschluss();break;
@@ -485,7 +485,7 @@ break;
 
 
 // Tutorial: Pause Function
-void TutoralPauseFunction() 
+void TutorialPauseFunction() 
 {
 if (mode > 2) {TrainerGo(gameController.BoatPositionCounter(gameController.boatPlayer)+2);}
 else {TrainerGo(gameController.BoatPositionCounter(gameController.boatPlayer)+0);}
@@ -653,11 +653,11 @@ break;
 
 
 // Trainer Go
-void TrainerGo(int position) 
+void TrainerGo(int targetPosition) 
 {
 // The coach sails while it is behind the target position and is anchored once it reaches it. Only
 // boats in the Safe or Anchored state are switched.
-if (gameController.BoatPositionCounter(boatTrainer) < position) {
+if (gameController.BoatPositionCounter(boatTrainer) < targetPosition) {
 	if (gameController.boatStatus[boatTrainer] == GameController.BoatStatus.Anchored) {gameController.boatStatus[boatTrainer] = GameController.BoatStatus.Safe;}
 	} else {
 	if (gameController.boatStatus[boatTrainer] == GameController.BoatStatus.Safe) {gameController.boatStatus[boatTrainer] = GameController.BoatStatus.Anchored;}
@@ -715,7 +715,7 @@ void GrafikText(int nr, float blend)
 // paused.
 float fadeOut = 1 - Mathf.Clamp01(blend); if (fadeOut > 0 && !gameController.gamePause) {
 // The label is 32 units narrower than the box, which leaves 16 units of padding on each side.
-float textWidth = textboxWidth - 32 * zoom;
+float textWidth = textboxWidth - z32;
 float textHigh = textArial22.CalcHeight(new GUIContent(tutorialText[nr].text), textWidth);
 GUI.color = new Color(1f, 1f, 1f, fadeOut);
 GUI.Box(new Rect(z32, screenHeight-textHigh-z64, textboxWidth, textHigh+z32), string.Empty, textBox);
