@@ -142,24 +142,24 @@ public class BoatController : MonoBehaviour
 	private void Awake() {
 		Debug.Log ("Awake");
 		
-		GameObject gameObject1 = GameObject.FindWithTag ("GameController");
-		if (gameObject1 != null) {
-			gameController = gameObject1.GetComponent <GameController>();
+		GameObject gameControllerObject = GameObject.FindWithTag ("GameController");
+		if (gameControllerObject != null) {
+			gameController = gameControllerObject.GetComponent <GameController>();
 		}
 		if (gameController == null) {
 			Debug.Log ("Cannot find 'GameController' script");
 		}		
 		
-		GameObject gameObject2 = GameObject.FindWithTag ("Variables");
-		if (gameObject2 != null) {
-			variables = gameObject2.GetComponent <Variables>();
+		GameObject variablesObject = GameObject.FindWithTag ("Variables");
+		if (variablesObject != null) {
+			variables = variablesObject.GetComponent <Variables>();
 		}
 		if (variables == null) {
 			Debug.Log ("Cannot find 'Variables' script");
 		}	
-		GameObject gameObject3 = GameObject.FindWithTag ("WaterSurface");
-		if (gameObject3 != null) {
-			waterSurface = gameObject3.GetComponent <WaterSurface>();
+		GameObject waterSurfaceObject = GameObject.FindWithTag ("WaterSurface");
+		if (waterSurfaceObject != null) {
+			waterSurface = waterSurfaceObject.GetComponent <WaterSurface>();
 		}
 		if (waterSurface == null) {
 			Debug.Log ("Cannot find 'WaterSurface' script");
@@ -401,14 +401,14 @@ public class BoatController : MonoBehaviour
 		rigidbody.AddTorque (transform.up * boatSpeed * rudderSensivity * steer);
 		rigidbody.AddTorque (transform.forward * boatSpeed * tiltSensivity * -steer);
 		rigidbody.AddTorque (transform.right * boatSpeed * Mathf.Abs (steer) * -rudderVerticalTilt);
-		// The smaller of the two angular-drag candidates is used; tempDrag2 shrinks toward
-		// angularDrag / 2 as the hull leaves the water.
-		float tempDrag1 = angularDrag + Mathf.Abs (boatSpeed) * speedStabilisation;
-		float tempDrag2 = angularDrag / 2 + angularDrag * perSubmerged * 3 + Mathf.Abs (boatSpeed) * speedStabilisation * perSubmerged * 6;
-		if (tempDrag1 < tempDrag2)
-			rigidbody.angularDrag = tempDrag1;
+		// The smaller of the two angular-drag candidates is used; angularDragSubmerged shrinks
+		// toward angularDrag / 2 as the hull leaves the water.
+		float angularDragSpeed = angularDrag + Mathf.Abs (boatSpeed) * speedStabilisation;
+		float angularDragSubmerged = angularDrag / 2 + angularDrag * perSubmerged * 3 + Mathf.Abs (boatSpeed) * speedStabilisation * perSubmerged * 6;
+		if (angularDragSpeed < angularDragSubmerged)
+			rigidbody.angularDrag = angularDragSpeed;
 		else
-			rigidbody.angularDrag = tempDrag2;
+			rigidbody.angularDrag = angularDragSubmerged;
 	}
 	
 	private void Update() {
@@ -430,15 +430,15 @@ public class BoatController : MonoBehaviour
 			boatZeigerRechts.transform.localRotation = Quaternion.Euler (0, 0, (Mathf.Clamp01 (rpmPitch / 1.5f) * -270) + 135);
 		}
 		if (lightmap) {
-			float randomSpec = gameController.BoatLightmap (boatId) * 0.75f;
-			if (randomSpec != lightSpec) {
-				lightSpec = Mathf.Lerp (lightSpec, randomSpec, Time.deltaTime * 10);
+			float lightmapSpec = gameController.BoatLightmap (boatId) * 0.75f;
+			if (lightmapSpec != lightSpec) {
+				lightSpec = Mathf.Lerp (lightSpec, lightmapSpec, Time.deltaTime * 10);
 				boatModel.renderer.material.SetColor ("_SpecColor", new Color (lightSpec, lightSpec, lightSpec));
 				boatModel.renderer.material.SetColor ("_Color", new Color (lightSpec + 0.25f, lightSpec + 0.25f, lightSpec + 0.25f));
 				if (boatMode == 2 || boatMode == 4) {
-					randomSpec = lightSpec / 2;
-					boatZiffernblattLinks.renderer.material.SetColor ("_SpecColor", new Color (randomSpec, randomSpec, randomSpec));
-					boatZiffernblattRechts.renderer.material.SetColor ("_SpecColor", new Color (randomSpec, randomSpec, randomSpec));
+					lightmapSpec = lightSpec / 2;
+					boatZiffernblattLinks.renderer.material.SetColor ("_SpecColor", new Color (lightmapSpec, lightmapSpec, lightmapSpec));
+					boatZiffernblattRechts.renderer.material.SetColor ("_SpecColor", new Color (lightmapSpec, lightmapSpec, lightmapSpec));
 				}
 			}
 		}
