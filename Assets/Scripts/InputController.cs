@@ -83,26 +83,26 @@ public class InputController : MonoBehaviour
     public void InitController ()
     {
         int config;
-        string[] keytext = Input.GetJoystickNames();
+        string[] joystickNames = Input.GetJoystickNames();
 
-        if (keytext.Length > 0)
+        if (joystickNames.Length > 0)
         {
             // Returns early when the same pad is still attached, so a repeated call keeps the
             // current layout.
-            if (controllerAvailable && keytext[0] == controller)
+            if (controllerAvailable && joystickNames[0] == controller)
                 return;
             try
             {
-                Debug.Log("Joystick: " + keytext[0]);
+                Debug.Log("Joystick: " + joystickNames[0]);
             }
             catch
             {
-                keytext[0] = "UnKnown";
+                joystickNames[0] = "UnKnown";
             }
 
             controllerAvailable = true;
             controllerStatus = 0;
-            controller = keytext[0];
+            controller = joystickNames[0];
             mode = 1;
             // A known pad model fills key itself and returns its mode; an unknown one returns 0 so
             // the defaults below apply.
@@ -208,11 +208,11 @@ public class InputController : MonoBehaviour
     /// </summary>
     public void MaskAxis ()
     {
-        float a;
+        float axisValue;
         for (int n = 1; n < 11; n++)
         {
-            a = Input.GetAxis("Axis" + n);
-            if (a < -0.5f || a > 0.5f)
+            axisValue = Input.GetAxis("Axis" + n);
+            if (axisValue < -0.5f || axisValue > 0.5f)
                 axisMask[n] = true;
             else
                 axisMask[n] = false;
@@ -228,20 +228,20 @@ public class InputController : MonoBehaviour
     public string DetectAxis (out int direction)
     {
         direction = 0;
-        float a;
+        float axisValue;
         for (int n = 1; n < 11; n++)
         {
             if (axisMask[n] == false)
             {
-                a = Input.GetAxis("Axis" + n);
+                axisValue = Input.GetAxis("Axis" + n);
 
-                if (a < -0.5f)
+                if (axisValue < -0.5f)
                     direction = -1;
-                if (a > 0.5f)
+                if (axisValue > 0.5f)
                     direction = 1;
 
                 if (direction != 0)
-                    Debug.Log("Axis" + n + " " + a);
+                    Debug.Log("Axis" + n + " " + axisValue);
 
                 if (direction != 0)
                     return "Axis" + n;
@@ -300,14 +300,14 @@ public class InputController : MonoBehaviour
         if (PlayerPrefs.GetString("ControllerName", "xxx") != "xxx")
         {
             mode = PlayerPrefs.GetInt("ControllerMode", 1);
-            string controller = PlayerPrefs.GetString("ControllerButtons", string.Empty);
+            string controllerButtons = PlayerPrefs.GetString("ControllerButtons", string.Empty);
             key = new string[anz];
 
             for (int n = 0; n < key.Length; n++)
             {
                 // A slot missing from the stored text becomes unassigned instead of failing the
                 // load.
-                if (XmlParser(controller, "controller", "" + n, out key[n]) == false)
+                if (XmlParser(controllerButtons, "controller", "" + n, out key[n]) == false)
                     key[n] = string.Empty;
             }
             
@@ -322,22 +322,22 @@ public class InputController : MonoBehaviour
 
     public void JoystickConfigurationSave (string name)
     {
-        string controller = "<controller>";
+        string controllerButtons = "<controller>";
         
         // Builds text such as "<controller><0>Axis1</0><1>Axis2</1>...</controller>", the form
         // XmlParser reads back in JoystickConfigurationLoad.
         for (int n = 0; n < key.Length; n++)
-            controller += "<" + n + ">" + key[n] + "</" + n + ">";
+            controllerButtons += "<" + n + ">" + key[n] + "</" + n + ">";
 
-        controller += "</controller>";
+        controllerButtons += "</controller>";
 
         PlayerPrefs.SetString("ControllerName", name);
         PlayerPrefs.SetInt("ControllerMode", mode);
-        PlayerPrefs.SetString("ControllerButtons", controller);
+        PlayerPrefs.SetString("ControllerButtons", controllerButtons);
 
         // The server copy is sent without waiting; the local save and controllerStatus do not
         // depend on it.
-        StartCoroutine(OnlineControllerSave(name, Application.platform.ToString(), controller));
+        StartCoroutine(OnlineControllerSave(name, Application.platform.ToString(), controllerButtons));
 
         controllerStatus = 2;
     }
