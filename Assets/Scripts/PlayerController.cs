@@ -19,17 +19,17 @@ public class PlayerController : MonoBehaviour {
 
 	
 	void Awake () {
-		GameObject gameObject1 = GameObject.FindWithTag("InputController");	
-		if (gameObject1 != null) {
-			inputController = gameObject1.GetComponent<InputController>();
+		GameObject inputControllerObject = GameObject.FindWithTag("InputController");	
+		if (inputControllerObject != null) {
+			inputController = inputControllerObject.GetComponent<InputController>();
 		}
 		if (inputController == null) {
 			Debug.Log("Cannot find 'InputController' script");
 		}
 
-		GameObject gameObject2 = GameObject.FindWithTag ("Variables");
-		if (gameObject2 != null) {
-			variables = gameObject2.GetComponent <Variables>();
+		GameObject variablesObject = GameObject.FindWithTag ("Variables");
+		if (variablesObject != null) {
+			variables = variablesObject.GetComponent <Variables>();
 		}
 		if (variables == null) {
 			Debug.Log ("Cannot find 'Variables' script");
