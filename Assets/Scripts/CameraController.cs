@@ -41,7 +41,7 @@ public class CameraController : MonoBehaviour {
     private float outsideHeightHorz = 2f;
     private float outsideHeightVert = 5f;
 	private float outsideHeight;
-    private float ousideBacktime = 2f;
+    private float outsideBacktime = 2f;
 
 	
 	// Use this for initialization
@@ -180,11 +180,11 @@ public class CameraController : MonoBehaviour {
                     }
                     
                     // Above 25 degrees of tilt the camera rises out of the cockpit, reaching full
-                    // at 90 degrees, and falls back over ousideBacktime seconds.
+                    // at 90 degrees, and falls back over outsideBacktime seconds.
                     if(angleRight > 25f || angleUp > 25f || outsideLerpHorz > 0f || outsideLerpVert > 0f)
                     {
-                        outsideLerpHorz = Mathf.Clamp01(outsideLerpHorz - Time.deltaTime/ousideBacktime);
-                        outsideLerpVert = Mathf.Clamp01(outsideLerpVert - Time.deltaTime/ousideBacktime);
+                        outsideLerpHorz = Mathf.Clamp01(outsideLerpHorz - Time.deltaTime/outsideBacktime);
+                        outsideLerpVert = Mathf.Clamp01(outsideLerpVert - Time.deltaTime/outsideBacktime);
                         float searchLerpHorz = Mathf.Clamp01((angleRight - 25f) / 65f);
                         float searchLerpVert = Mathf.Clamp01((angleUp - 25f) / 65f);
                         if(searchLerpHorz > outsideLerpHorz)
