@@ -63,7 +63,7 @@ public class BoatFloat : MonoBehaviour {
         float height = transform.position.y - waterlevel;
         // Submerged fraction, 0 to 1: half the height under the surface gives 0.5, and a full
         // height or more under gives 1.
-        float lerp = Mathf.Clamp01((-height + 0.5f*size.y)/size.y);
+        float perSubmerged = Mathf.Clamp01((-height + 0.5f*size.y)/size.y);
         float speed = Vector3.Dot(rigidbody.velocity, transform.forward);
         
         waterFlat.transform.position = new Vector3(transform.position.x,waterlevel,transform.position.z);
@@ -91,7 +91,7 @@ public class BoatFloat : MonoBehaviour {
         
         // buoyancy
         Vector3 displacementPos = transform.TransformPoint(-new Vector3(transform.right.y*size.x*0.5f,0,transform.forward.y*size.z*0.5f));
-        rigidbody.AddForceAtPosition(-volume*lerp*Physics.gravity,  displacementPos + waterSurface.wavePosition);
+        rigidbody.AddForceAtPosition(-volume*perSubmerged*Physics.gravity,  displacementPos + waterSurface.wavePosition);
         
         // calc local velocity and apply proper drag
         Vector3 worldVelocity = rigidbody.velocity;
@@ -103,7 +103,7 @@ public class BoatFloat : MonoBehaviour {
         Vector3 submergedDragPos = new Vector3(transform.position.x, waterlevel - halfHeight, transform.position.z);
         
         // Drag grows with speed squared and by up to waterDragFactor when fully submerged.
-        rigidbody.AddForceAtPosition(transform.TransformDirection(localDragForce)*rigidbody.velocity.magnitude*(1+lerp*(waterDragFactor-1)), submergedDragPos);
+        rigidbody.AddForceAtPosition(transform.TransformDirection(localDragForce)*rigidbody.velocity.magnitude*(1+perSubmerged*(waterDragFactor-1)), submergedDragPos);
         rigidbody.AddForce(transform.TransformDirection(localDragForce)*500f);
     }
     
