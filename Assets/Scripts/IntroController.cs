@@ -27,8 +27,8 @@ public class IntroController : MonoBehaviour {
 
     private void Awake () 
     {
-        GameObject obj = GameObject.FindWithTag("GameController");
-        if (obj != null)  gameController = obj.GetComponent<GameController>();
+        GameObject gameControllerObject = GameObject.FindWithTag("GameController");
+        if (gameControllerObject != null)  gameController = gameControllerObject.GetComponent<GameController>();
         if (gameController == null)  Debug.Log("Cannot find 'GameController' script");
     }
 
@@ -36,8 +36,8 @@ public class IntroController : MonoBehaviour {
 
     private void Start () 
     {
-        GameObject obj = GameObject.FindWithTag("Variables");
-        if (obj != null)  variables = obj.GetComponent<Variables>();
+        GameObject variablesObject = GameObject.FindWithTag("Variables");
+        if (variablesObject != null)  variables = variablesObject.GetComponent<Variables>();
         if (variables == null)  Debug.Log("Cannot find 'Variables' script");
 
         startzeit = Time.time;
@@ -154,19 +154,19 @@ public class IntroController : MonoBehaviour {
         {
             while (true)
             {
-                string temp = sr.ReadLine();
+                string zeile = sr.ReadLine();
 
-                if (temp == null)           // keine Zeile
+                if (zeile == null)          // keine Zeile
                     break;
                 // Only these three HTML entities are turned into characters; any others stay as
                 // written.
-                temp = temp.Replace("&uuml;", "ü").Replace("&aacute;", "á").Replace("&copy;", "©");
+                zeile = zeile.Replace("&uuml;", "ü").Replace("&aacute;", "á").Replace("&copy;", "©");
 
-                if (temp.Length > 0)
+                if (zeile.Length > 0)
                 {
                     if (lauftext != string.Empty)
                         lauftext += "   -   ";
-                    lauftext += temp;
+                    lauftext += zeile;
                 }
             }
         }
