@@ -28,11 +28,11 @@ public class LogoAnimation : MonoBehaviour {
     {
         // bei Info sofort entfernen
 
-        GameObject temp = GameObject.FindWithTag("Variables");
+        GameObject variablesObject = GameObject.FindWithTag("Variables");
 
-        if (temp != null)
+        if (variablesObject != null)
         {
-            Variables variables = temp.GetComponent<Variables>();
+            Variables variables = variablesObject.GetComponent<Variables>();
             // In info mode the logo is removed at once and the ambient light is left untouched.
             if (variables.gameInfo)                  // kein Logo
             {
