@@ -158,18 +158,18 @@ public class Autopilot: MonoBehaviour {
 				
 				//Sondersteuerung
 				if (speedOffset >= 0) {
-					float x = Vector3.Dot(rigidbody.velocity, transform.forward);
+					float speed = Vector3.Dot(rigidbody.velocity, transform.forward);
 					// Shifts the gate by the command vector scaled by forward speed, for example
 					// 10 m/s times (0.5,0) gives (5,0).
-					aktLeft += dotLeft[speedOffset] * x;
-					aktRight += dotRight[speedOffset] * x;
+					aktLeft += dotLeft[speedOffset] * speed;
+					aktRight += dotRight[speedOffset] * speed;
 					speedOffset = -1;
 				}
 				if (speedQuad >= 0) {
-					float x = Vector3.Dot(rigidbody.velocity, transform.forward);
+					float speed = Vector3.Dot(rigidbody.velocity, transform.forward);
 					// Quadratic version: at 10 m/s the factor is 100 / 30, about 3.33.
-					aktLeft += dotLeft[speedQuad] * x * x / 30;
-					aktRight += dotRight[speedQuad] * x * x / 30;
+					aktLeft += dotLeft[speedQuad] * speed * speed / 30;
+					aktRight += dotRight[speedQuad] * speed * speed / 30;
 					speedQuad = -1;
 				}
 				if (speedLimit >= 0) {
@@ -276,7 +276,7 @@ public class Autopilot: MonoBehaviour {
 	/// Within the reaction distance, blends current steering with steering toward the following
 	/// gate, weighted by how close the boat is.
 	/// </summary>
-	private float RennsteuerungVorausschau (float c, Vector2 origin, float distance, float reaktionszeit) {
+	private float RennsteuerungVorausschau (float aktSteer, Vector2 origin, float distance, float reaktionszeit) {
 		float reaktionsstrecke = Vector3.Dot(rigidbody.velocity, transform.forward) * reaktionszeit;
  
 		if (distance < reaktionsstrecke) {
@@ -290,11 +290,11 @@ public class Autopilot: MonoBehaviour {
 			float angleSign;
 			float steerVal;
 			
-			float botSign;
+			float leftAngle;
 			float offset;
 			Vector2 leftDir;
 			Vector2 botDir;
-			float autoSign;
+			float rightAngle;
 			
 			int vorausDot = aktDot + 1;
 			
@@ -332,16 +332,16 @@ public class Autopilot: MonoBehaviour {
 			parallel = dotRight[vorausDot] - dotLeft[vorausDot];
 			botVect = origin - dotLeft[vorausDot];
 			offset = Vector2.Dot(parallel, botVect) / parallel.magnitude / botVect.magnitude;
-			botSign = Mathf.Acos(offset);
+			leftAngle = Mathf.Acos(offset);
 
-			if (botSign > Mathf.PI / 2) {
+			if (leftAngle > Mathf.PI / 2) {
 				target = dotLeft[vorausDot];
 			} else {
 				leftDir = dotLeft[vorausDot] - dotRight[vorausDot];
 				botDir = origin - dotRight[vorausDot];
-				autoSign = Mathf.Acos(Vector2.Dot(leftDir, botDir) / leftDir.magnitude / botDir.magnitude);
+				rightAngle = Mathf.Acos(Vector2.Dot(leftDir, botDir) / leftDir.magnitude / botDir.magnitude);
 				
-				if (autoSign > Mathf.PI / 2) {
+				if (rightAngle > Mathf.PI / 2) {
 					target = dotRight[vorausDot];
 				} else {
 					target = dotLeft[vorausDot] + ((parallel / parallel.magnitude) * offset * botVect.magnitude);
@@ -362,9 +362,9 @@ public class Autopilot: MonoBehaviour {
 			
 			// At half the reaction distance the result is half current steering and half
 			// look-ahead steering.
-			return (c * distance / reaktionsstrecke) + (angle * (reaktionsstrecke - distance) / reaktionsstrecke);
+			return (aktSteer * distance / reaktionsstrecke) + (angle * (reaktionsstrecke - distance) / reaktionsstrecke);
 		}
-		return c;
+		return aktSteer;
 	}
 	
 	private void Parksteuerung() {
@@ -392,16 +392,16 @@ public class Autopilot: MonoBehaviour {
 		Vector2 parallel = target2 - target1;
 		Vector2 botVect = position - target1;
 		float offset = Vector2.Dot(parallel, botVect) / parallel.magnitude / botVect.magnitude;
-		float botSign = Mathf.Acos(offset);
+		float leftAngle = Mathf.Acos(offset);
 		
-		if (botSign > Mathf.PI / 2) {
+		if (leftAngle > Mathf.PI / 2) {
 			target = target1;
 		} else {
 			Vector2 leftDir = target1 - target2;
 			Vector2 botDir = position - target2;
-			float autoSign = Mathf.Acos(Vector2.Dot(leftDir, botDir) / leftDir.magnitude / botDir.magnitude);
+			float rightAngle = Mathf.Acos(Vector2.Dot(leftDir, botDir) / leftDir.magnitude / botDir.magnitude);
 			
-			if (autoSign > Mathf.PI / 2) {
+			if (rightAngle > Mathf.PI / 2) {
 				target = target2;
 			} else {
 				target = target1 + ((parallel / parallel.magnitude) * offset * botVect.magnitude);
