@@ -63,7 +63,7 @@ public class StreckenController : MonoBehaviour {
 	/// </summary>
 	void ParserAutopilot(string text) {
 		int points = 0; // [4095]
-		int i = 0;
+		int labelCount = 0;
 		
 		int	labelMax = 16;
 		// Holds no more than 16 labels, and a 17th label would overflow the array.
@@ -84,11 +84,11 @@ public class StreckenController : MonoBehaviour {
 				if (line1.Length > 0) {
 					// ':'? -> Label
 					if (line1.Substring(line1.Length-1, 1) == ":") {
-						label[i] = line1;
+						label[labelCount] = line1;
 						// A label marks the slot index of the command that follows it, which is
 						// the slot a goto jumps to.
-						labelLine[i] = points;
-						i++;
+						labelLine[labelCount] = points;
+						labelCount++;
 						
 						// 'dot' -> points einlesen
 					} else if (line1.IndexOf("dot(") == 0) {
@@ -168,7 +168,7 @@ public class StreckenController : MonoBehaviour {
 						// 0.
 						string id = line2.Substring (line2.IndexOf("goto ")+5)+":";
 						
-						for (int j=0; j<i; j++) {
+						for (int j=0; j<labelCount; j++) {
 							if (label[j]==id) {
 								// The slot index of the jump target is stored as a float in
 								// dotLeft.x.
@@ -230,7 +230,7 @@ public class StreckenController : MonoBehaviour {
 						// Label-Ziel
 						string id = line2.Substring (line2.IndexOf("goto ")+5)+":";
 						
-						for (int j=0; j<i; j++) {
+						for (int j=0; j<labelCount; j++) {
 							if (label[j] == id) {
 								dotLeft[p+2].x = labelLine[j];
 							}
@@ -328,7 +328,7 @@ public class StreckenController : MonoBehaviour {
 	void ParserReglement(string text) {
 		// [1. Durchgang] - Anzahl der Punkte ermitteln
 		int points = 0; // [255]
-		int i = 0;
+		int borders = 0;
 		
 		using (StringReader reader1 = new StringReader(text))
 		{
@@ -347,14 +347,14 @@ public class StreckenController : MonoBehaviour {
 						points += 1;
 					} else if (line1.Substring(0, 11) == "add border(") {
 						points += 1;
-						i += 1;
+						borders += 1;
 						// Example: add, add, del, add gives 1, 2, 1, 2, so the peak is 2.
-						if (i > checkBorderMax) {
-							checkBorderMax = i;
+						if (borders > checkBorderMax) {
+							checkBorderMax = borders;
 						}
 					} else if (line1.Substring(0, 11) == "del border(") {
 						points += 1;
-						i -= 1;
+						borders -= 1;
 					}
 				}
 			}
