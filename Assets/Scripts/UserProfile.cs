@@ -64,9 +64,9 @@ public class UserProfile {
 		werkstattFreebies = PlayerPrefs.GetInt("WerkstattFreebies", 0);
 		// The default colour is given as 0..1 channel values: 255/255 = 1.0, 212/255 ≈ 0.831,
 		// 118/255 ≈ 0.463.
-		float red = PlayerPrefs.GetFloat("PlayerColorRed" + user, (float) 255 / 255);
-    	float green = PlayerPrefs.GetFloat("PlayerColorGreen" + user, (float) 212 / 255);
-    	float blue = PlayerPrefs.GetFloat("PlayerColorBlue" + user, (float) 118 / 255);
+		float red = PlayerPrefs.GetFloat("PlayerColorRed" + user, 255f / 255);
+    	float green = PlayerPrefs.GetFloat("PlayerColorGreen" + user, 212f / 255);
+    	float blue = PlayerPrefs.GetFloat("PlayerColorBlue" + user, 118f / 255);
 		color = new Color(red, green, blue);
 		
 		//------------------------------------------------------
