@@ -45,43 +45,43 @@ public class TerrainBojen : MonoBehaviour {
 			break;
 			
 		case "b1":
-			float t4;
-			for (int n4 = 1; n4 <= 50; ++n4)
+			float koord;
+			for (int i = 1; i <= 50; ++i)
 			{
 				// x: 475 bis 525, y: 10 bis 990
-				t4 = 10.0f + 20.0f * (n4 - 1);
-				this.SetBoje(1, 475, t4);
-				this.SetBoje(2, 525, t4);
+				koord = 10.0f + 20.0f * (i - 1);
+				this.SetBoje(1, 475, koord);
+				this.SetBoje(2, 525, koord);
 			}
 			break;
 
 		case "b3":
 			// Spur 1 - Autodurchschnitt im Uhrzeigersinn bei 43 Bojen
-			float w5;
-			float x5;
+			float sinus;
+			float cosinus;
 			
-			float h5 = 0f;
-			float j5;
+			float winkel = 0f;
+			float z;
 			// 41 steps of 2.25 degrees cover 0 to 90 degrees, forming a quarter arc around the
 			// point (990, 10) with radii 515 and 465.
-			for (int m5 = 1; m5 <= 41; ++m5)
+			for (int i = 1; i <= 41; ++i)
 			{
-				w5 = (float)Math.Sin(h5/180f*3.1415925f);
-				x5 = (float)Math.Cos(h5/180f*3.1415925f);
+				sinus = (float)Math.Sin(winkel/180f*3.1415925f);
+				cosinus = (float)Math.Cos(winkel/180f*3.1415925f);
 				
-				t4 = 990f - x5*515f;
-				j5 = w5*515f+10f;
+				koord = 990f - cosinus*515f;
+				z = sinus*515f+10f;
 				
-				this.SetBoje(1, t4, j5);
+				this.SetBoje(1, koord, z);
 				
 				
 				// Spur 2 - Autodurchschnitt im Uhrzeigersinn bei 43 Bojen
-				t4 = 990f - x5*465f;
-				j5 = w5*465f+10f;
+				koord = 990f - cosinus*465f;
+				z = sinus*465f+10f;
 				
-				this.SetBoje(2, t4, j5);
+				this.SetBoje(2, koord, z);
 				
-				h5 = h5 + 2.25f;
+				winkel = winkel + 2.25f;
 
 			}
 			
@@ -93,7 +93,7 @@ public class TerrainBojen : MonoBehaviour {
 	}
 	
 	private void SetBoje(int type, float x, float z) {
-		GameObject gameObject;
+		GameObject boje;
 		// Offsets are relative to this object. waterLevel is never assigned, so y is always 0.
 		Vector3 pos = new Vector3 (this.transform.position.x + x, this.waterLevel, this.transform.position.z + z);
 		Quaternion rot = Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 180f), 0f);
@@ -101,22 +101,22 @@ public class TerrainBojen : MonoBehaviour {
 		// Any type outside 1..6 places no buoy.
 		switch (type) {
 		case 1:
-			gameObject = UnityEngine.Object.Instantiate(this.boje1, pos, rot) as GameObject; gameObject.transform.parent = this.gameObject.transform;
+			boje = UnityEngine.Object.Instantiate(this.boje1, pos, rot) as GameObject; boje.transform.parent = this.gameObject.transform;
 			break;
 		case 2:
-			gameObject = UnityEngine.Object.Instantiate(this.boje2, pos, rot) as GameObject; gameObject.transform.parent = this.gameObject.transform;
+			boje = UnityEngine.Object.Instantiate(this.boje2, pos, rot) as GameObject; boje.transform.parent = this.gameObject.transform;
 			break;
 		case 3:
-			gameObject = UnityEngine.Object.Instantiate(this.boje3, pos, rot) as GameObject; gameObject.transform.parent = this.gameObject.transform;
+			boje = UnityEngine.Object.Instantiate(this.boje3, pos, rot) as GameObject; boje.transform.parent = this.gameObject.transform;
 			break;
 		case 4:
-			gameObject = UnityEngine.Object.Instantiate(this.boje4, pos, rot) as GameObject; gameObject.transform.parent = this.gameObject.transform;
+			boje = UnityEngine.Object.Instantiate(this.boje4, pos, rot) as GameObject; boje.transform.parent = this.gameObject.transform;
 			break;
 		case 5:
-			gameObject = UnityEngine.Object.Instantiate(this.boje5, pos, rot) as GameObject; gameObject.transform.parent = this.gameObject.transform;
+			boje = UnityEngine.Object.Instantiate(this.boje5, pos, rot) as GameObject; boje.transform.parent = this.gameObject.transform;
 			break;
 		case 6:
-			gameObject = UnityEngine.Object.Instantiate(this.boje6, pos, rot) as GameObject; gameObject.transform.parent = this.gameObject.transform;
+			boje = UnityEngine.Object.Instantiate(this.boje6, pos, rot) as GameObject; boje.transform.parent = this.gameObject.transform;
 			break;
 		}
 	}
@@ -126,9 +126,9 @@ public class TerrainBojen : MonoBehaviour {
 		int komma;
 		int komma1;
 		
-		int strtype;
-		float strx;
-		float strz;
+		int type;
+		float x;
+		float z;
 		
 		
 		using (StringReader reader = new StringReader(text))
@@ -148,21 +148,21 @@ public class TerrainBojen : MonoBehaviour {
 					komma1 = line.IndexOf(",", komma+1);
 					if (komma1 < 0) continue;
 					number = line.Substring(komma+1, komma1-komma-1);
-					int.TryParse (number, out strtype);
+					int.TryParse (number, out type);
 					
 					komma = komma1;
 					komma1 = line.IndexOf(",", komma+1);
 					if (komma1 < 0) continue;
 					number = line.Substring(komma+1, komma1-komma-1);
-					float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out strx);
+					float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out x);
 					
 					komma = komma1;
 					komma1 = line.IndexOf(")", komma+1);
 					if (komma1 < 0) continue;
 					number = line.Substring(komma+1, komma1-komma-1);
-					float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out strz);
+					float.TryParse (number, NumberStyles.Float, CultureInfo.InvariantCulture, out z);
 					
-					this.SetBoje(strtype, strx, strz);
+					this.SetBoje(type, x, z);
 				}
 			}
 		}
