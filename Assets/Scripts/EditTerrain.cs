@@ -6,8 +6,8 @@ public class EditTerrain : MonoBehaviour {
 	
 	[ContextMenu("Test Context")]
 	void TestContext() {
-		Terrain t = (Terrain)GetComponent(typeof(Terrain));
-		TerrainData tData = t.terrainData;
+		Terrain terrain = (Terrain)GetComponent(typeof(Terrain));
+		TerrainData tData = terrain.terrainData;
 		// The terrain returns a copy, so edits only take effect when the array is assigned back.
 		TreeInstance[] treeInstances = tData.treeInstances;
 		int cntOut = 0;
