@@ -33,7 +33,7 @@ public class AudienceAnimator: MonoBehaviour {
 			
 			BillboardMesh();
 			
-			MeshFilter mf = (MeshFilter) GetComponent<MeshFilter>();
+			MeshFilter mf = GetComponent<MeshFilter>();
 			Mesh m = new Mesh();
 			mf.mesh = m;
 			m.vertices = vertices;

@@ -40,13 +40,13 @@ public class AudienceGroup: MonoBehaviour {
 		float inkl = 0;
 	
 		int random;
-		GameObject t;
+		GameObject zuschauer;
 		float scaleX;
 		float scaleY;
 		float di;
 	
-		Vector3 c = transform.rotation * new Vector3 (0, 0, radius);
-		Vector3 zuschauerPosition = transform.position + c;
+		Vector3 radiusVector = transform.rotation * new Vector3 (0, 0, radius);
+		Vector3 zuschauerPosition = transform.position + radiusVector;
 		Quaternion rotAdd = Quaternion.identity;
 	
 		//Zuschauer platzieren
@@ -67,13 +67,13 @@ public class AudienceGroup: MonoBehaviour {
 					// under this transform.
 					BillboardAudience(Quaternion.Inverse(transform.rotation) * (zuschauerPosition - transform.position), rotAdd, scaleX, scaleY);
 				} else {
-					t = Instantiate (audience[random], zuschauerPosition, transform.rotation * rotAdd) as GameObject;
+					zuschauer = Instantiate (audience[random], zuschauerPosition, transform.rotation * rotAdd) as GameObject;
 					// Turned 180 degrees so the spectator faces back toward the arc centre and the
 					// track.
-					t.transform.Rotate(new Vector3(0, 180, 0));
-					t.transform.localScale = new Vector3(scaleX, scaleY, scaleX);
-					t.transform.parent = gameObject.transform;
-					t.layer = gameObject.layer;
+					zuschauer.transform.Rotate(new Vector3(0, 180, 0));
+					zuschauer.transform.localScale = new Vector3(scaleX, scaleY, scaleX);
+					zuschauer.transform.parent = gameObject.transform;
+					zuschauer.layer = gameObject.layer;
 				}
 			}
 			
@@ -86,7 +86,7 @@ public class AudienceGroup: MonoBehaviour {
 				rotAdd = Quaternion.Euler(0, inkl, 0);
 				// Positions are always measured from the centre again, so rounding error does not
 				// build up along the arc.
-				zuschauerPosition = transform.position + rotAdd * c;
+				zuschauerPosition = transform.position + rotAdd * radiusVector;
 			}
 		}
 		
@@ -104,7 +104,7 @@ public class AudienceGroup: MonoBehaviour {
 				BillboardMesh(billboardPosition[i], billboardRotation[i], billboardScale[i], i * 4, i * 6);
 			}
 			
-			MeshFilter mf = (MeshFilter) GetComponent<MeshFilter>();
+			MeshFilter mf = GetComponent<MeshFilter>();
 			Mesh m = new Mesh();
 			mf.mesh = m;
 			m.vertices = vertices;
