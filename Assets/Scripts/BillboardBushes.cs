@@ -34,7 +34,7 @@ public class BillboardBushes : MonoBehaviour {
 	Vector2[] uv;
 	
 	void Start () {
-		float anzahl1 = 0;
+		float anzahlSumme = 0;
 		if (randomize != 0) {
 			Random.seed = randomize;
 		}
@@ -46,18 +46,18 @@ public class BillboardBushes : MonoBehaviour {
 		Vector2 pixelArea = new Vector2(area.x / map.width, area.y / map.height);
 		// Expected bushes per pixel at gray 1, e.g. area 100x100 over a 100x100 map with dichte
 		// 0.01 gives 0.01 per pixel.
-		float ddichte = dichte * pixelArea.x * pixelArea.y;
+		float pixelDichte = dichte * pixelArea.x * pixelArea.y;
 		
 		
 		for (int j=0; j < map.height; j++) {
 		for (int i=0; i < map.width; i++) {
-			anzahl1 += map.GetPixel(i, j).grayscale * ddichte;
+			anzahlSumme += map.GetPixel(i, j).grayscale * pixelDichte;
 		}
 		}
 		
 		// Truncates the summed expectation, so the total bush count is fixed before any placement
 		// and sizes all arrays.
-		anzahl = (int)anzahl1;
+		anzahl = (int)anzahlSumme;
 		
 		vertices = new Vector3[8 * anzahl];
 		tri = new int[12 * anzahl];
@@ -68,7 +68,7 @@ public class BillboardBushes : MonoBehaviour {
 		for (int i=0; i < map.width; i++) {
 			// First pass places bushes per pixel by chance; it may fall short of anzahl, and
 			// Region stops once anzahl is reached.
-			Region(new Vector3(pixelArea.x * i, 0, pixelArea.y * j), pixelArea, map.GetPixel(i, j).grayscale * ddichte);
+			Region(new Vector3(pixelArea.x * i, 0, pixelArea.y * j), pixelArea, map.GetPixel(i, j).grayscale * pixelDichte);
 		}
 		}
 		
@@ -103,12 +103,12 @@ public class BillboardBushes : MonoBehaviour {
 				// jitter.
 				float width = (treeWidth / treeHeight) * height + Random.Range(-tolleranceWidth, tolleranceWidth);
 		
-				Vector3 position1 = position + new Vector3(Random.Range(0, bereich.x), 0, Random.Range(0, bereich.y));
+				Vector3 pos = position + new Vector3(Random.Range(0, bereich.x), 0, Random.Range(0, bereich.y));
 				// Terrain is sampled in world space, but the height is stored as a local y, so
 				// this assumes the object has no vertical offset or scale.
-				if (terrain) position1 = new Vector3(position1.x, terrain.SampleHeight(transform.position + transform.rotation * position1) + terrain.transform.position.y, position1.z);
+				if (terrain) pos = new Vector3(pos.x, terrain.SampleHeight(transform.position + transform.rotation * pos) + terrain.transform.position.y, pos.z);
 			
-				Billboard(index, position1, Random.Range(0f, 90f), width, height, texture);
+				Billboard(index, pos, Random.Range(0f, 90f), width, height, texture);
 				
 				index++;
 			}

@@ -23,7 +23,7 @@ public class BillboardTrees : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		float f = 0f;
+		float anzahlSumme = 0f;
 		if(randomize != 0) Random.seed = randomize;
 		
 		Vector3 pos;
@@ -36,17 +36,17 @@ public class BillboardTrees : MonoBehaviour {
 		Vector2 bereich = new Vector2(area.x/map.width,area.y/map.height);
 		// Expected trees per pixel at full white: density times pixel area, e.g. 0.01 * 10 * 10 =
 		// 1.
-		float verg = dichte * bereich.x * bereich.y;
+		float pixelDichte = dichte * bereich.x * bereich.y;
 		for(int h = 0; h < map.height; h++)
 		{
 			for(int w = 0; w < map.width; w++)
 			{
-				f += map.GetPixel(w,h).grayscale * verg;
+				anzahlSumme += map.GetPixel(w,h).grayscale * pixelDichte;
 			}
 		}
 		// Tree count is the truncated sum over all pixels, so the arrays are sized once and every
 		// slot must be filled before the mesh is assigned.
-		anzahl = (int)f;
+		anzahl = (int)anzahlSumme;
 		// Each tree is two planes of four vertices and six triangle indices, hence 8 vertices and
 		// 12 indices per tree.
 		vertices = new Vector3[8*anzahl];
@@ -58,7 +58,7 @@ public class BillboardTrees : MonoBehaviour {
 			for(int w = 0; w < map.width; w++)
 			{
 				Region(new Vector3(bereich.x*w, 0f, bereich.y*h), bereich, 
-				       map.GetPixel(w,h).grayscale * verg);
+				       map.GetPixel(w,h).grayscale * pixelDichte);
 			}
 		}	
 		// The per-pixel pass is random and usually falls short, so the rest are placed at random
@@ -79,9 +79,9 @@ public class BillboardTrees : MonoBehaviour {
 	
 	void Region(Vector3 position, Vector2 bereich, float dichte)
 	{
-		int t;
-		float w;
-		float h;
+		int texture;
+		float width;
+		float height;
 		Vector3 pos;
 		// Splits an expected count above one into n trials of probability below one, e.g. 2.4
 		// becomes 3 trials of 0.8.
@@ -94,16 +94,16 @@ public class BillboardTrees : MonoBehaviour {
 			{
 				if(Random.value < 0.5f)
 				{
-					t = 1;
+					texture = 1;
 				}
 				else
 				{
-					t = 2;
+					texture = 2;
 				}
-				h = treeHeight + Random.Range(-tolleranceHeight,tolleranceHeight);
+				height = treeHeight + Random.Range(-tolleranceHeight,tolleranceHeight);
 				// Width scales with the random height to keep the aspect ratio, then gets its own
 				// jitter.
-				w = treeWidth/treeHeight*h  + Random.Range(-tolleranceWidth,tolleranceWidth);
+				width = treeWidth/treeHeight*height  + Random.Range(-tolleranceWidth,tolleranceWidth);
 				pos = position + new Vector3(Random.Range(0f,bereich.x), 0f, Random.Range(0f,bereich.y));
 				if(terrain)
 				{
@@ -112,36 +112,34 @@ public class BillboardTrees : MonoBehaviour {
 					// 0.
 					pos = new Vector3(pos.x, terrain.SampleHeight(transform.position + transform.rotation * pos) + terrain.transform.position.y, pos.z);
 				}
-				Billboard(index, pos, Random.Range(0f,90f), w, h, t);
+				Billboard(index, pos, Random.Range(0f,90f), width, height, texture);
 				index++;
 			}
 		}
-		return;
 	}
 
 	void Einzel(Vector3 position)
 	{
-		int t;
-		float w;
-		float h;
+		int texture;
+		float width;
+		float height;
 
 		if(Random.value < 0.5f)
 		{
-			t = 1;
+			texture = 1;
 		}
 		else
 		{
-			t = 2;
+			texture = 2;
 		}
-		h = treeHeight + Random.Range(-tolleranceHeight,tolleranceHeight);
-		w = treeWidth/treeHeight*h + Random.Range(-tolleranceWidth,tolleranceWidth);
+		height = treeHeight + Random.Range(-tolleranceHeight,tolleranceHeight);
+		width = treeWidth/treeHeight*height + Random.Range(-tolleranceWidth,tolleranceWidth);
 		if(terrain)
 		{
 			position = new Vector3(position.x, terrain.SampleHeight(transform.position + transform.rotation * position) + terrain.transform.position.y, position.z);
 		}
-		Billboard(index, position, Random.Range(0f,90f), w, h, t);
+		Billboard(index, position, Random.Range(0f,90f), width, height, texture);
 		index++;
-		return;
 	}
 	
 	void Billboard(int nr, Vector3 position, float rotation, float width, float height, int texture)
@@ -159,38 +157,37 @@ public class BillboardTrees : MonoBehaviour {
 	
 	void BillboardPlane(int nr, Vector3 position, Vector3 vWidth, Vector3 vHeight, int texture)
 	{
-		int v = nr*4;
-		int t = nr*6;
-		vertices[v] = position - vWidth;
-		vertices[v+1] = position + vWidth;
-		vertices[v+2] = position - vWidth + vHeight;
-		vertices[v+3] = position + vWidth + vHeight;
-		tri[t] = v;
-		tri[t+1] = v+2;
-		tri[t+2] = v+1;
-		tri[t+3] = v+2;
-		tri[t+4] = v+3;
-		tri[t+5] = v+1;
-		normals[v] = -Vector3.forward;
-		normals[v+1] = -Vector3.forward;
-		normals[v+2] = -Vector3.forward;
-		normals[v+3] = -Vector3.forward;
+		int vertexIndex = nr*4;
+		int triIndex = nr*6;
+		vertices[vertexIndex] = position - vWidth;
+		vertices[vertexIndex+1] = position + vWidth;
+		vertices[vertexIndex+2] = position - vWidth + vHeight;
+		vertices[vertexIndex+3] = position + vWidth + vHeight;
+		tri[triIndex] = vertexIndex;
+		tri[triIndex+1] = vertexIndex+2;
+		tri[triIndex+2] = vertexIndex+1;
+		tri[triIndex+3] = vertexIndex+2;
+		tri[triIndex+4] = vertexIndex+3;
+		tri[triIndex+5] = vertexIndex+1;
+		normals[vertexIndex] = -Vector3.forward;
+		normals[vertexIndex+1] = -Vector3.forward;
+		normals[vertexIndex+2] = -Vector3.forward;
+		normals[vertexIndex+3] = -Vector3.forward;
 		// The texture holds two tree images side by side; type 1 uses the left half and type 2 the
 		// right half.
 		if(texture==1)
 		{
-			uv[v]   = new Vector2(0f, 0f);
-			uv[v+1] = new Vector2(0.5f, 0f);
-			uv[v+2] = new Vector2(0f, 1f);
-			uv[v+3] = new Vector2(0.5f, 1f);	
+			uv[vertexIndex]   = new Vector2(0f, 0f);
+			uv[vertexIndex+1] = new Vector2(0.5f, 0f);
+			uv[vertexIndex+2] = new Vector2(0f, 1f);
+			uv[vertexIndex+3] = new Vector2(0.5f, 1f);	
 		}
 		else
 		{
-			uv[v]   = new Vector2(0.5f, 0f);
-			uv[v+1] = new Vector2(1f, 0f);
-			uv[v+2] = new Vector2(0.5f, 1f);
-			uv[v+3] = new Vector2(1f, 1f);	
+			uv[vertexIndex]   = new Vector2(0.5f, 0f);
+			uv[vertexIndex+1] = new Vector2(1f, 0f);
+			uv[vertexIndex+2] = new Vector2(0.5f, 1f);
+			uv[vertexIndex+3] = new Vector2(1f, 1f);	
 		}
-		return;
 	}
 }
