@@ -52,14 +52,14 @@ public class ModelKanalGerade : MonoBehaviour {
 		
 		// anzahl + 1 rings are needed because the first ring only opens the strip, and every later
 		// one joins it to the ring before.
-		int l = anzVertices * anzahl + anzVertices;
+		int vertexTotal = anzVertices * anzahl + anzVertices;
 		
-		vertices = new Vector3[ l ];
+		vertices = new Vector3[ vertexTotal ];
 		tri = new int[ anzTri * anzahl * 3];
-		uv = new Vector2[ l ];
+		uv = new Vector2[ vertexTotal ];
 		// Half of the width change per segment, applied outward on each side so the canal widens
 		// from width1 to width2.
-		float w = (width2 - width1) / anzahl / 2;
+		float widthStep = (width2 - width1) / anzahl / 2;
 		
 		// The texture repeats once per 25 units of length, scaled by 1/40, and is split evenly
 		// across the segments.
@@ -71,8 +71,8 @@ public class ModelKanalGerade : MonoBehaviour {
 		Segment(position1, position2, height);
 		
 		for (int i = 0; i < anzahl; i++) {
-			position1 += new Vector3(-w, 0, length/anzahl);
-			position2 += new Vector3(w, 0, length/anzahl);
+			position1 += new Vector3(-widthStep, 0, length/anzahl);
+			position2 += new Vector3(widthStep, 0, length/anzahl);
 			Segment(position1, position2, height);
 		}
 		Mesh mesh = new Mesh();
@@ -125,8 +125,8 @@ public class ModelKanalGerade : MonoBehaviour {
 	private void Segment(Vector3 position1, Vector3 position2, float height) {
 		int rotateSegmentAnz = 12;
 		
-		int a;
-		float stauchung, y, z;
+		int steigOffset;
+		float y, z;
 
 		// 1/4 Kreisbogen (PI/2*r) + Höhe (h) = Gesamtmass (d)
 		// (1 / (PI/2*r + h)) * h = Faktor 
@@ -140,11 +140,11 @@ public class ModelKanalGerade : MonoBehaviour {
 		
 		// Half the ring width, the radius of the half circle that is rotated in 180/12 = 15 degree
 		// steps.
-		float durchmesser = (position2.x-position1.x)/2;
-		float step = (float)180 / rotateSegmentAnz;
+		float radius = (position2.x-position1.x)/2;
+		float step = 180f / rotateSegmentAnz;
 		Vector3 positionPlus = new Vector3(0, height, 0);
-		Vector3 positionQuadrant = new Vector3(-durchmesser,0 ,0); 						//Vector zum drehen des Kreissegments = Radius
-		Vector3 positionZentrum = new Vector3(position1.x + durchmesser,height,position1.z);
+		Vector3 positionQuadrant = new Vector3(-radius,0 ,0); 						//Vector zum drehen des Kreissegments = Radius
+		Vector3 positionZentrum = new Vector3(position1.x + radius,height,position1.z);
 		// A slope ring moves its floor point 2 units inward on each side and adds an extra raised
 		// point.
 		Vector3 positionStauchung = new Vector3(2f, 0f, 0f);
@@ -152,30 +152,30 @@ public class ModelKanalGerade : MonoBehaviour {
 		
 		// Informationen für das Steigungsstück
 		if (steig1 > 0f) {
-			a = 2;
+			steigOffset = 2;
 			vertices[vert + 0] = position1 + positionStauchung;
 			vertices[vert + 1] = position1 + positionStauchung + new Vector3(0f, steig1, 0f);
 			vertices[vert + 2] = position1 + new Vector3(0f, steig1, 0f);
 		} else {
-			a = 0;
+			steigOffset = 0;
 			vertices[vert + 0] = position1;
 		}
 
-		vertices[vert + 1 + a] = position1 + positionPlus;
+		vertices[vert + 1 + steigOffset] = position1 + positionPlus;
 		
 		// Strecke der Kreisrotation
 		for (int i = 1; i <= rotateSegmentAnz; i ++) {
 			rotate = Quaternion.Euler(0, 0, i*-step);
-			vertices[vert + i + 1 + a] = positionZentrum + rotate*positionQuadrant;
+			vertices[vert + i + 1 + steigOffset] = positionZentrum + rotate*positionQuadrant;
 		}
 		
 		// Informationen für das Steigungsstück
 		if (steig2 > 0f) {
-			vertices[vert + rotateSegmentAnz + 2 + a] = position2 + new Vector3(0f, steig2, 0f);
-			vertices[vert + rotateSegmentAnz + 3 + a] = position2 - positionStauchung + new Vector3(0f, steig2, 0f);
-			vertices[vert + rotateSegmentAnz + 4 + a] = position2 - positionStauchung;
+			vertices[vert + rotateSegmentAnz + 2 + steigOffset] = position2 + new Vector3(0f, steig2, 0f);
+			vertices[vert + rotateSegmentAnz + 3 + steigOffset] = position2 - positionStauchung + new Vector3(0f, steig2, 0f);
+			vertices[vert + rotateSegmentAnz + 4 + steigOffset] = position2 - positionStauchung;
 		} else {
-			vertices[vert + rotateSegmentAnz + 2 + a] = position2;
+			vertices[vert + rotateSegmentAnz + 2 + steigOffset] = position2;
 		}
 		
 		// Segmente erzeugen
@@ -188,13 +188,13 @@ public class ModelKanalGerade : MonoBehaviour {
 		// UV Zuweisung	
 		uv[vert] = new Vector2(uvX, 0);
 		// The slope points take the wall's v at their height.
-		for (int i = 1; i <= a; i ++) {
+		for (int i = 1; i <= steigOffset; i ++) {
 			uv[vert + i] = new Vector2(uvX, faktor * steig1 / height);
 		}
 		for (int i = 0; i <= rotateSegmentAnz; i ++) {
-			uv[vert + i + 1 + a] = new Vector2(uvX, faktorstep*i + faktor);
+			uv[vert + i + 1 + steigOffset] = new Vector2(uvX, faktorstep*i + faktor);
 		}
-		for (int i = rotateSegmentAnz + 2 + a; i < anzVertices - 1; i ++) {
+		for (int i = rotateSegmentAnz + 2 + steigOffset; i < anzVertices - 1; i ++) {
 			uv[vert + i] = new Vector2(uvX, 1 - faktor * steig2 / height);
 		}
 		uv[vert + anzVertices - 1] = new Vector2(uvX, 1);
