@@ -34,28 +34,28 @@ public class ModelKanalKreuzung : MonoBehaviour {
 	private void ModelKreuzung() {
 		segment = 0;
 		// Junction rings are half-profiles of 8 vertices. Each corner needs anzahl rotated rings
-		// plus 3 straight rings (m1). A closed side needs just 2 rings (m2).
+		// plus 3 straight rings (anzVertEcke). A closed side needs just 2 rings (anzVertAbschluss).
 		anzVertices = 8;
 		anzTri = 14;
 
 		indexVert = 0;
 		indexTri = 0;
 
-		int m1 = anzVertices * anzahl + anzVertices * 3;
-		int m2 = anzVertices * 2;
-		int t1 = anzTri * anzahl * 3 + anzTri * 6;
-		int t2 = anzTri * 3;
+		int anzVertEcke = anzVertices * anzahl + anzVertices * 3;
+		int anzVertAbschluss = anzVertices * 2;
+		int anzTriEcke = anzTri * anzahl * 3 + anzTri * 6;
+		int anzTriAbschluss = anzTri * 3;
 		
 		// With all four arms open there are four corners. Otherwise two corners and two end caps
 		// are assumed, so other layouts of zero widths do not fit these buffers.
 		if (width[0] > 0f && width[1] > 0f && width[2] > 0f && width[3] > 0f) {
-			vertices = new Vector3[ m1*4 ];
-			tri = new int[ t1*4 ];
-			uv = new Vector2[ m1*4 ];
+			vertices = new Vector3[ anzVertEcke*4 ];
+			tri = new int[ anzTriEcke*4 ];
+			uv = new Vector2[ anzVertEcke*4 ];
 		} else {
-			vertices = new Vector3[ (m1*2) + (m2*2) ];
-			tri = new int[ (t1*2) + (t2*2) ];
-			uv = new Vector2[ (m1*2) + (m2*2) ];
+			vertices = new Vector3[ (anzVertEcke*2) + (anzVertAbschluss*2) ];
+			tri = new int[ (anzTriEcke*2) + (anzTriAbschluss*2) ];
+			uv = new Vector2[ (anzVertEcke*2) + (anzVertAbschluss*2) ];
 		}
 		
 		// Make for each corner
@@ -106,10 +106,10 @@ public class ModelKanalKreuzung : MonoBehaviour {
 		indexVert = 0;
 		indexTri = 0;
 		
-		int m1 = 0;
-		int m2 = anzVertices * 2;
-		int t1 = 0;
-		int t2 = anzTri * 3;
+		int anzVertEcke = 0;
+		int anzVertAbschluss = anzVertices * 2;
+		int anzTriEcke = 0;
+		int anzTriAbschluss = anzTri * 3;
 		
 		// A full cross has no walls to collide with, so the existing collider stays.
 		if (width[0] > 0 && width[1] > 0 && width[2] > 0 && width[3] > 0) {
@@ -117,8 +117,8 @@ public class ModelKanalKreuzung : MonoBehaviour {
 		} else {			
 			// Room for exactly two closed sides of 2 rings each; more zero widths would overflow
 			// it.
-			vertices = new Vector3[ (m1*2) + (m2*2) ];
-			tri = new int[ (t1*2) + (t2*2) ];
+			vertices = new Vector3[ (anzVertEcke*2) + (anzVertAbschluss*2) ];
+			tri = new int[ (anzTriEcke*2) + (anzTriAbschluss*2) ];
 		}
 		
 		// Make for each corner
@@ -146,10 +146,10 @@ public class ModelKanalKreuzung : MonoBehaviour {
 	private void ModelEcke(int nr, float width1, float width2, float length1, float length2) {
 		Vector3 position1, position2, position3;
 		Vector3 positionInsert = new Vector3(0, 0, -radius);
-		float degree = (float)nr * (float)90;
-		float drotateFullDergee = 90f;
+		float degree = nr * 90f;
+		float rotateFullDegree = 90f;
 		float rotateDegree = 0f;
-		float rotateStep = drotateFullDergee / anzahl;
+		float rotateStep = rotateFullDegree / anzahl;
 		
 		// Steps along the wall for the first and second half of the turn. Each half covers
 		// anzahl/2 steps, so the factor 2 makes the full wall reach the corner.
@@ -166,7 +166,7 @@ public class ModelKanalKreuzung : MonoBehaviour {
 		}
 
 		// uv Positionsberechnung (Lineare Interpolation)
-		float uvOriginalLength = 1.5708f * (radius * drotateFullDergee / 90f) + length1 + length2 - width1/2 - width2/2 - radius * 2;
+		float uvOriginalLength = 1.5708f * (radius * rotateFullDegree / 90f) + length1 + length2 - width1/2 - width2/2 - radius * 2;
 		float uvOriginalStep = 0.025f / uvOriginalLength;
 		float uvStep1 = (length1 - width2/2 - radius) * uvOriginalStep;
 		float uvStep2 = (length2 - width1/2 - radius) * uvOriginalStep;
@@ -198,7 +198,7 @@ public class ModelKanalKreuzung : MonoBehaviour {
 		for (int i = 0; i < anzahl; i++) {
 			rotateDegree += rotateStep;
 			position2 = position1 + Quaternion.Euler(0, -rotateDegree, 0) * positionInsert;
-			if (rotateDegree <= drotateFullDergee/2) {
+			if (rotateDegree <= rotateFullDegree/2) {
 				wallX += xStep1;
 				position3 += new Vector3(wallPosX, 0, 0);
 			} else {
@@ -217,7 +217,7 @@ public class ModelKanalKreuzung : MonoBehaviour {
 	
 	private void ModelAbschluss(int nr, float width1, float width2, float length1, float length2) {
 		Vector3 position1, position2;
-		float degree = (float)nr * (float)90;
+		float degree = nr * 90f;
 		uvXoffset = (float)nr/40;
 		uvXstep = 0.025f;
 		uvX = uvXoffset;
@@ -328,7 +328,7 @@ public class ModelKanalKreuzung : MonoBehaviour {
 	
 	private void ColliderAbschluss(int nr, float width1, float width2, float length1, float length2) {
 		Vector3 position1;
-		float degree = (float)nr * (float)90;
+		float degree = nr * 90f;
 		
 		if (width1 == 0f) {
 			position1 = new Vector3(-width2/2, 0, 0);
