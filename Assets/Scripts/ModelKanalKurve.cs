@@ -36,13 +36,13 @@ public class ModelKanalKurve : MonoBehaviour {
 		Vector3 position1, position2;
         // 1.5708 is pi/2, so this is the arc length of bogen degrees at radius; for radius 10 and
         // bogen 90 it is about 15.7.
-        float width1 = 1.5708f * radius / 90f * bogen; // Länge des Bogens
-        float totalLength = width1 + length1 + length2;
+        float bogenLength = 1.5708f * radius / 90f * bogen; // Länge des Bogens
+        float totalLength = bogenLength + length1 + length2;
         // The texture repeats once per 25 units, scaled so the whole channel spans
         // round(totalLength/25)/40 of the u range; e.g. totalLength 100 gives 4/40/100 per unit.
         float factor = Mathf.Round (totalLength / 25f) / 40f / totalLength;
-        float thsLength1 = length1 * factor;
-        float thsLength2 = length2 * factor;
+        float uvLength1 = length1 * factor;
+        float uvLength2 = length2 * factor;
         // The arc has anzahl - 2 segments, so each one advances u by its share of the arc length;
         // anzahl must be above 2 or this divides by zero or goes negative.
         uvXstep = (totalLength - length1 - length2) / (anzahl - 2f) * factor;
@@ -65,7 +65,7 @@ public class ModelKanalKurve : MonoBehaviour {
 		Segment (position1, position2, height, 0f);
 		
 		// Gerade
-		uvX = thsLength1;
+		uvX = uvLength1;
 		position1 = Vector3.zero - new Vector3 (radius + (width / 2f), 0f, 0f);
 		position2 = Vector3.zero - new Vector3 (radius - (width / 2f), 0f, 0f);
 		Segment (position1, position2, height, 0f);
@@ -74,7 +74,7 @@ public class ModelKanalKurve : MonoBehaviour {
 		Bogen (anzahl - 2, Vector3.zero, radius + (width / 2f), radius - (width / 2f), bogen, height);
 		
 		// Ende
-		uvX += thsLength2 - uvXstep;
+		uvX += uvLength2 - uvXstep;
 		position1 = Vector3.zero + new Vector3 (0f, 0f, radius + (width / 2f)) + new Vector3 (length2, 0f, 0f);
 		position2 = Vector3.zero + new Vector3 (0f, 0f, radius - (width / 2f)) + new Vector3 (length2, 0f, 0f);
 		// The end piece is only aligned with the arc when it turns exactly 90 degrees; otherwise
@@ -140,7 +140,7 @@ public class ModelKanalKurve : MonoBehaviour {
 		// Fraction of the v range taken by each vertical side wall, relative to the half-circle
 		// plus both walls; it keeps the texture undistorted along the profile.
 		float segHeight = 1f / ((Vector3.Distance (position1, position2) * 3.1415927f / 2f) + (height * 2f)) * height; // Vorsprung auf jeder Seite
-		float segLenght = (1f - (segHeight * 2f)) / anzSegment;
+		float segLength = (1f - (segHeight * 2f)) / anzSegment;
 		int indexVert = segment * anzVertices; // erster Eckpunkt des Segments
 		// Negative for segment 0, but only used when segment > 0, where it addresses the strip
 		// joining this profile to the previous one.
@@ -180,7 +180,7 @@ public class ModelKanalKurve : MonoBehaviour {
 		// uv(Koordinaten Textur)
 		uv [indexVert] = new Vector2 (uvX, 0f);
 		for (int i = 0; i <= anzSegment; i++) {
-			uv[indexVert + i + 1] = new Vector2 (uvX, segLenght * i + segHeight);
+			uv[indexVert + i + 1] = new Vector2 (uvX, segLength * i + segHeight);
 		}
 		uv [indexVert + anzVertices - 1] = new Vector2 (uvX, 1f);
 		
@@ -205,13 +205,13 @@ public class ModelKanalKurve : MonoBehaviour {
 	void Bogen (int anzahl, Vector3 mittelpunkt, float radius1, float radius2, float bogen, float height) {
 		Vector3 position1, position2;
 		Vector3 radius1min = new Vector3 (-radius1, 0f, 0f); // Vektor vom äußeren Bogen
-		Vector3 radius2min = new Vector3 (-radius2, 0f, 0f);; // Vektor vom inneren Bogen
+		Vector3 radius2min = new Vector3 (-radius2, 0f, 0f); // Vektor vom inneren Bogen
 		float winkelSegment = 0f;
-		// Angles start at winkel2, not 0, since the straight segment already supplies the profile
+		// Angles start at winkelStep, not 0, since the straight segment already supplies the profile
 		// at angle 0.
-		float winkel2 = bogen / anzahl;
+		float winkelStep = bogen / anzahl;
 		for (int i = 0; i < anzahl; i++) {
-			winkelSegment += winkel2;
+			winkelSegment += winkelStep;
 			position1 = mittelpunkt + Quaternion.Euler (0f, winkelSegment, 0f) * radius1min;
 			position2 = mittelpunkt + Quaternion.Euler (0f, winkelSegment, 0f) * radius2min;
 			Segment (position1, position2, height, winkelSegment);
@@ -254,11 +254,11 @@ public class ModelKanalKurve : MonoBehaviour {
 	void ColliderBogen (int anzahl, Vector3 mittelpunkt, float radius1, float radius2, float bogen, float height) {
 		Vector3 position1, position2;
 		Vector3 radius1min = new Vector3 (-radius1, 0f, 0f); // Vektor vom äußeren Bogen
-		Vector3 radius2min = new Vector3 (-radius2, 0f, 0f);; // Vektor vom inneren Bogen
+		Vector3 radius2min = new Vector3 (-radius2, 0f, 0f); // Vektor vom inneren Bogen
 		float winkelSegment = 0f;
-		float winkel2 = bogen / anzahl;
+		float winkelStep = bogen / anzahl;
 		for (int i = 0; i < anzahl; i++) {
-			winkelSegment += winkel2;
+			winkelSegment += winkelStep;
 			position1 = mittelpunkt + Quaternion.Euler (0f, winkelSegment, 0f) * radius1min;
 			position2 = mittelpunkt + Quaternion.Euler (0f, winkelSegment, 0f) * radius2min;
 			ColliderSegment (position1, position2, height);
