@@ -56,34 +56,34 @@ public class ColliderTunnel : MonoBehaviour {
 	}
 	
 	void Segment(Vector3 position1, Vector3 position2, float height) {
-		int index = segment*anzVertices;
+		int indexVert = segment*anzVertices;
 		// Section 0 writes no triangles, so the triangle block for section n starts at gap n-1.
-		int index2 = (segment-1)*anzTri*3;
+		int indexTri = (segment-1)*anzTri*3;
 		
 		Vector3 positionHeight = new Vector3(0, height, 0);
-		vertices[index] = position1;
-		vertices[index+1] = position1 + positionHeight;
-		vertices[index+2] = position2 + positionHeight;
-		vertices[index+3] = position2;
+		vertices[indexVert] = position1;
+		vertices[indexVert+1] = position1 + positionHeight;
+		vertices[indexVert+2] = position2 + positionHeight;
+		vertices[indexVert+3] = position2;
 		
 		if(segment > 0) {
 			// The first two triangles join the outer wall (vertices 0 and 1) to the previous
 			// section. The next two join the inner wall (vertices 2 and 3).
-			tri[index2] 	= index - 4;
-			tri[index2+1]	= index - 3;
-			tri[index2+2]	= index;
+			tri[indexTri] 	= indexVert - 4;
+			tri[indexTri+1]	= indexVert - 3;
+			tri[indexTri+2]	= indexVert;
 
-			tri[index2+3]	= index - 3;
-			tri[index2+4]	= index + 1;
-			tri[index2+5]	= index;
+			tri[indexTri+3]	= indexVert - 3;
+			tri[indexTri+4]	= indexVert + 1;
+			tri[indexTri+5]	= indexVert;
 
-			tri[index2+6]	= index - 2;
-			tri[index2+7]	= index - 1;
-			tri[index2+8]	= index + 2;
+			tri[indexTri+6]	= indexVert - 2;
+			tri[indexTri+7]	= indexVert - 1;
+			tri[indexTri+8]	= indexVert + 2;
 
-			tri[index2+9] 	= index - 1;
-			tri[index2+10] 	= index + 3;
-			tri[index2+11] 	= index + 2;
+			tri[indexTri+9] 	= indexVert - 1;
+			tri[indexTri+10] 	= indexVert + 3;
+			tri[indexTri+11] 	= indexVert + 2;
 		}
 		
 		segment++;
