@@ -22,10 +22,10 @@ public class BirdsSoundController : MonoBehaviour {
 	// Use this for initialization
 	void Awake () 
 	{
-		GameObject go = GameObject.FindWithTag("Variables");
-		if(go != null)
+		GameObject variablesObject = GameObject.FindWithTag("Variables");
+		if(variablesObject != null)
 		{
-			variables = go.GetComponent<Variables>();
+			variables = variablesObject.GetComponent<Variables>();
 		}
 		if(variables == null)
 		{

@@ -4,9 +4,9 @@ public class PositionByLevel : MonoBehaviour {
 	private Variables variables;
 
 	void Start () {
-		GameObject gameObject = GameObject.FindWithTag ("Variables");
-		if (gameObject != null) {
-			variables = gameObject.GetComponent <Variables>();
+		GameObject variablesObject = GameObject.FindWithTag ("Variables");
+		if (variablesObject != null) {
+			variables = variablesObject.GetComponent <Variables>();
 		}
 		if (variables == null) {
 			Debug.Log ("Cannot find 'Variables' script");
