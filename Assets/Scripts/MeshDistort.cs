@@ -11,14 +11,14 @@ public class MeshDistort : MonoBehaviour {
 		Mesh mesh = GetComponent<MeshFilter>().mesh;
 		Vector3[] vertices = mesh.vertices;
 		Vector3[] normals = mesh.normals;
-		float velocity, height;
+		float depth, height;
 
 		Debug.Log(vertices.Length);
 		for (int i = 0; i < vertices.Length; i++) {
 			if (-vertices[i].y > stauchpunkt) {
 				height = -vertices[i].y - stauchpunkt;
-				velocity = -vertices[i].y - (height / Random.Range(1f, 2f));
-				vertices[i] = new Vector3(vertices[i].x, -velocity, vertices[i].z);
+				depth = -vertices[i].y - (height / Random.Range(1f, 2f));
+				vertices[i] = new Vector3(vertices[i].x, -depth, vertices[i].z);
 			}
 		}
 		mesh.vertices = vertices; 
