@@ -6,7 +6,7 @@ public class GameController : MonoBehaviour
 {
 	// Werte von rennenStatus und boatStatus[], wie Tutorial.cs sie benennt
 	public static class RennenStatus { public const int Vorbereitung = 0, Countdown = 1, Finish = 3, Disqualifiziert = 5; }
-	public static class BoatStatus { public const int Safe = 2, Anchored = 9; }
+	public static class BoatStatus { public const int Race = 2, Anchored = 9; }
    
   	public Quality quality;
 

@@ -440,10 +440,10 @@ public partial class MainMenu : MonoBehaviour {
 		return 0;
 	}
 	
-	private void GrafikNetzwerkError(Rect frame, string headline, string text1, string text2) {
+	private void GrafikNetzwerkError(Rect frame, string headline, string reasons, string result) {
 		float boxWidth = z256 + z64;
-		float boxHeight = textArial18.CalcHeight(new GUIContent(text1), boxWidth);
-		// The message box is centred vertically on the measured height of text1, then nudged down
+		float boxHeight = textArial18.CalcHeight(new GUIContent(reasons), boxWidth);
+		// The message box is centred vertically on the measured height of reasons, then nudged down
 		// by z8.
 		Rect boxFrame = new Rect(frame.x + z16 + z8, frame.y + ((frame.height - boxHeight) / 2) + z8, boxWidth, boxHeight);
 
@@ -452,8 +452,8 @@ public partial class MainMenu : MonoBehaviour {
 		GUI.Label(new Rect(frame.x + z16, frame.y + z8,  frame.width - z32, z64), "Network", textArialBold30);
 		GUI.Label(new Rect(frame.x + z16, frame.y + 12*zoom,  frame.width - z32, z64), headline, textArial16);
 		textArial16.alignment = TextAnchor.UpperLeft;
-		GUI.Label(boxFrame, text1, textArial18);
-		GUI.Label(new Rect(frame.x + z16 + z8, frame.y + z256 - 36*zoom, frame.width - z64, z64), text2, textArialBold18);
+		GUI.Label(boxFrame, reasons, textArial18);
+		GUI.Label(new Rect(frame.x + z16 + z8, frame.y + z256 - 36*zoom, frame.width - z64, z64), result, textArialBold18);
 		// Version Update alert
 		GUI.color = Color.green;
 		GUI.DrawTexture(new Rect(frame.x + z256 + z128, frame.y + z64 + z32, z64 + z32, z64 + z32), updatelogo);

@@ -141,7 +141,7 @@ void OnGUI ()
 GUI.skin = guiSkin;
 
 // Tutorial
-if (variables.gameMode == (int)Variables.GameMode.Free) {Destroy (gameObject);}
+if (variables.gameMode == Variables.GameMode.Free) {Destroy (gameObject);}
 else {TutorialFrame();}
 }
 
@@ -658,9 +658,9 @@ void TrainerGo(int targetPosition)
 // The coach sails while it is behind the target position and is anchored once it reaches it. Only
 // boats in the Safe or Anchored state are switched.
 if (gameController.BoatPositionCounter(boatTrainer) < targetPosition) {
-	if (gameController.boatStatus[boatTrainer] == GameController.BoatStatus.Anchored) {gameController.boatStatus[boatTrainer] = GameController.BoatStatus.Safe;}
+	if (gameController.boatStatus[boatTrainer] == GameController.BoatStatus.Anchored) {gameController.boatStatus[boatTrainer] = GameController.BoatStatus.Race;}
 	} else {
-	if (gameController.boatStatus[boatTrainer] == GameController.BoatStatus.Safe) {gameController.boatStatus[boatTrainer] = GameController.BoatStatus.Anchored;}
+	if (gameController.boatStatus[boatTrainer] == GameController.BoatStatus.Race) {gameController.boatStatus[boatTrainer] = GameController.BoatStatus.Anchored;}
 	}
 }
 
@@ -687,7 +687,7 @@ else {
 void GrafikMessageRepeat()
 {
 // Repeat text
-if (variables.gameMode != (int)Variables.GameMode.Free && gameController.rennenStatus < GameController.RennenStatus.Finish) {
+if (variables.gameMode != Variables.GameMode.Free && gameController.rennenStatus < GameController.RennenStatus.Finish) {
 		messageTimestamp = Time.time;
 		gameGUI.MessageTextTime (messageText, messageTime);
 		Invoke("GrafikMessageRepeat", messageRepeat);
@@ -695,7 +695,7 @@ if (variables.gameMode != (int)Variables.GameMode.Free && gameController.rennenS
 }
 
 void GrafikMessageClear() {
-if (variables.gameMode != (int)Variables.GameMode.Free) {
+if (variables.gameMode != Variables.GameMode.Free) {
 		// A message stays at least 2 seconds before it is removed. An earlier clear call is put
 		// off until then, and the repeat is stopped right away.
 		if (Time.time < (messageTimestamp + 2)) {
